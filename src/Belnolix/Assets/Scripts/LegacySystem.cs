@@ -1,0 +1,6 @@
+namespace LegacySystem.IO
+{
+	public class File
+	{
+	}
+}
