@@ -116,7 +116,8 @@ public class GameState : MonoBehaviour {
 	}
 	
 	public void OnDisable() {
-		Save();
+		if(instance == this)
+			Save();
 	}
 	
 	public bool FirstRun() {
