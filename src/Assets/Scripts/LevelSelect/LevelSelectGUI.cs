@@ -269,11 +269,6 @@ public class LevelSelectGUI : MonoBehaviour
 				{
 					int index = i * 3 + j;
 				
-					if( layout )
-					{
-						buttons[ index ].down = false;
-					}
-				
 					buttons[ index ].OnGUI();
 					
 					if( buttons[ index ].Clicked && GameState.instance.LevelIsOpen( index ) && Active )
