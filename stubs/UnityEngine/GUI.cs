@@ -290,6 +290,11 @@ namespace UnityEngine
 			BeginGroup(position, string.Empty, GUIStyle.none);
 		}
 
+		public static void BeginGroup(Rect position, string text)
+		{
+			BeginGroup(position, text, GUIStyle.none);
+		}
+
 		public static void BeginGroup(Rect position, GUIStyle style)
 		{
 			BeginGroup(position, string.Empty, style);
