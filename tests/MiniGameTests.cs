@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 17-19 and 21-23: Hazard Zapper, Distractions, the cloak, game over, pause and how to play.
-public class MiniGameTests : World
+// Playing a mini-game: closing its how-to-play, tapping what the camera shows, reading the GUI.
+public abstract class MiniGameWorld : World
 {
 	// Where the screen shows a world point, from the top left.
 	protected static Vector2 OnScreen(Vector3 world)
@@ -39,6 +39,11 @@ public class MiniGameTests : World
 		return r != null ? r.screen.width : 0;
 	}
 
+}
+
+// Jobs 17-19 and 21-23: Hazard Zapper, Distractions, the cloak, game over, pause and how to play.
+public class MiniGameTests : MiniGameWorld
+{
 	static Hazard Next(bool hazard)
 	{
 		for (int tries = 0; tries < 50; tries++)
