@@ -267,4 +267,49 @@ public class MiniGameTests : MiniGameWorld
 		Assert.True(Showing("how to play"));
 		NoErrors();
 	}
+
+	// Job 24, the mini-games' parts: hazard glow and flip, bursts, clouds, gusts, stars, the cloak
+	// cursor and beam, the ship camera, and the bots.
+	[Fact]
+	public void ScenePartsMoveWithTheGame()
+	{
+		Play(1);
+		Hazard icon = Next(false), hazard = Next(true);
+		Assert.True(hazard.glow.color.r > hazard.glow.color.g && icon.glow.color.g > icon.glow.color.r);
+		Vector2 clouds = Find<AnimateUVs>().renderer.material.GetTextureOffset("_MainTex");
+		TapAt(hazard.transform.position);
+		Wait(0.1f);
+		Assert.True(Quaternion.Angle(Quaternion.identity, hazard.sprite.transform.rotation) > 1);
+		ParticleSystem burst = Find<ParticleSystem>();
+		Assert.Equal("Over", burst.renderer.sortingLayerName);
+		Wait(1);
+		Assert.False(burst);
+		Assert.NotEqual(clouds, Find<AnimateUVs>().renderer.material.GetTextureOffset("_MainTex"));
+
+		Play(2);
+		Wait(1);
+		Gust gust = Find<Gust>();
+		Vector3 at = gust.transform.position;
+		Wait(0.5f);
+		Assert.NotEqual(at, gust.transform.position);
+		Assert.NotEmpty(gust.GetComponent<MeshFilter>().sharedMesh.vertices);
+
+		Play(3);
+		Quaternion stars = Find<Rotate>().transform.rotation;
+		Input("move", "1300", "500");
+		Wait(0.2f);
+		Assert.NotEqual(stars, Find<Rotate>().transform.rotation);
+		Transform cursor = Find<AttachToMouse>().transform;
+		Vector3 under = Camera.main.ScreenToWorldPoint(new Vector3(1300, Scenes.ScreenHeight - 500, 1));
+		Assert.True(Vector2.Distance(cursor.position, under) < 0.01f);
+		Assert.Equal(cursor.position.x, Find<AttachObjects>().transforms[0].position.x);
+		Assert.Equal(80, Find<CameraFOV>().camera.fieldOfView, 1);
+
+		Play(13);
+		Transform foot = Find<Bot>().footLeft;
+		Vector3 step = foot.localPosition;
+		Wait(0.2f);
+		Assert.NotEqual(step, foot.localPosition);
+		NoErrors();
+	}
 }
