@@ -38,7 +38,6 @@ public abstract class MiniGameWorld : World
 		GUIRecord r = GUI.Drawn.LastOrDefault(d => d.text == texture);
 		return r != null ? r.screen.width : 0;
 	}
-
 }
 
 // Jobs 17-19 and 21-23: Hazard Zapper, Distractions, the cloak, game over, pause and how to play.
@@ -60,6 +59,11 @@ public class MiniGameTests : MiniGameWorld
 	public void ZappingHazardsCountsThemAndMaxHitsWins()
 	{
 		Play(1);
+		Wait(0.4f);
+		Transform risen = Find<Hazard>().transform;
+		Assert.True(risen.localPosition.y < -0.5f);
+		Wait(1);
+		Assert.Equal(Vector3.zero, risen.localPosition);
 		for (int hits = 1; hits <= 10; hits++)
 		{
 			Hazard h = Next(true);
