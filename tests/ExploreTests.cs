@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 10-16 and the explore side of 24: walking, danger, cogs, crossings, traffic and objectives.
+public class ExploreTests : World
+{
+	public ExploreTests()
+	{
+		GameState.levelIndex = 0;
+		GameState.zone = 0;
+	}
+
+	static Player Klang
+	{
+		get { return Find<Player>(); }
+	}
+
+	// Starts a zone and lets the pan and the first tutorial run out.
+	void Play(int level)
+	{
+		Start(level);
+		Wait(10);
+	}
+
+	static Vector2 OnScreen(Vector3 world)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(world);
+		return new Vector2(p.x, Scenes.ScreenHeight - p.y);
+	}
+
+	static void TapMap(float x, float z)
+	{
+		Vector2 p = OnScreen(new Vector3(x, 0, z));
+		Tap(p.x, p.y);
+	}
+
+	static int Cogs
+	{
+		get { return GameState.instance.Cogs; }
+	}
+
+	static string[] Notes()
+	{
+		return Object.FindObjectsOfType<CogNotification>().Select(n => n.GetComponentInChildren<TextMesh>().text).ToArray();
+	}
+
+	[Fact]
+	public void CameraPansFromTheObjectiveToKlangThenATapWalksHimAroundTheBin()
+	{
+		Start(10);
+		Wait(1);
+		Assert.True((OnScreen(Scenes.Objectives[0]) - new Vector2(1024, 768)).magnitude < 5);
+		Assert.False(Find<FollowObject>().enabled);
+		Wait(9);
+		Assert.True(Find<FollowObject>().enabled);
+		Assert.True((OnScreen(Klang.transform.position) - new Vector2(1024, 768)).magnitude < 5);
+
+		TapMap(7.5f, 1.5f);
+		float furthest = 0;
+		for (int i = 0; i < 80; i++)
+		{
+			Wait(0.1f);
+			Vector3 p = Klang.transform.localPosition;
+			furthest = Mathf.Max(furthest, p.z);
+			Assert.True(Find<IsoMap>().GetTile((int)p.x, (int)p.z).walkable, "on a blocked tile at " + p);
+		}
+		Assert.True(furthest > 3, "did not go round the bin");
+		Assert.True((Klang.transform.localPosition - new Vector3(7.5f, 0, 1.5f)).magnitude < 0.15f, "stopped at " + Klang.transform.localPosition);
+		NoErrors();
+	}
+
+	// Walks Klang onto the road from where he stands; he must be sent back to a safe tile.
+	static void StepOntoTheRoad(float x)
+	{
+		TapMap(x, 4.6f);
+		Wait(3);
+		Assert.True(Klang.transform.localPosition.z < 4, "not sent back: " + Klang.transform.localPosition);
+	}
+
+	[Fact]
+	public void SteppingOntoTheRoadWarnsAndSendsKlangBackForTwoThenFourCogsUntilThereAreNone()
+	{
+		Play(10);
+		GameState.instance.AwardCogs(6);
+		GameState.instance.CompleteTutorial(5);
+		StepOntoTheRoad(5.5f);
+		Assert.True(Showing("DANGER DETECTED!") && Showing("LET'S FIND SOMEWHERE A BIT SAFER TO CROSS"));
+		Assert.Equal(4, Cogs);
+		Assert.Equal(new[] { "-2" }, Notes());
+		Wait(3);
+		Assert.False(Showing("DANGER DETECTED!"));
+
+		TapMap(Scenes.CrosswalkX, 3.5f);
+		Wait(4);
+		Assert.NotNull(Klang.crossWalk);
+		StepOntoTheRoad(Scenes.CrosswalkX);
+		Assert.True(Showing("HOLD ON!") && Showing("MAKE SURE IT'S SAFE TO CROSS FIRST"));
+		Assert.Equal(0, Cogs);
+		Assert.Equal(new[] { "-4" }, Notes());
+		Wait(4);
+
+		TapMap(Scenes.LightCrossingX, 3.5f);
+		Wait(6);
+		Assert.NotNull(Klang.crossing);
+		StepOntoTheRoad(Scenes.LightCrossingX);
+		Assert.True(Showing("CAREFUL!") && Showing("WAIT FOR THE TRAFFIC LIGHT TO TURN GREEN"));
+		Assert.Equal(0, Cogs);
+		Assert.Empty(Notes());
+		NoErrors();
+	}
+
+	[Fact]
+	public void WalkingIntoACogAwardsAndSavesItsValueAndTheCogHoversThenFades()
+	{
+		Play(10);
+		IsoSprite cog = Object.FindObjectsOfType<IsoSprite>().First(s => s.name == "Cog0");
+		List<float> heights = new List<float>();
+		TapMap(1.5f, 2.5f);
+		while (!cog.GetComponent<Collectable>().Collected)
+		{
+			heights.Add(cog.transform.position.y);
+			Wait(0.1f);
+		}
+		Assert.True(heights.Max() - heights.Min() > 0.05f && heights.All(h => Mathf.Abs(h - 0.5f) <= 0.076f));
+		Wait(0.25f);
+		Assert.Equal(new[] { "+5" }, Notes());
+		Assert.True(cog.alpha < 1 && cog.transform.position.y > 0.5f && cog.renderer.material.color.a < 1);
+		Wait(1.5f);
+		Assert.Equal(5, Cogs);
+		Assert.False(cog);
+		Start(10);
+		Assert.Equal(5, Cogs);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AtTheCrosswalkStopLookListenThinkInOrderTakesKlangAcrossAndAWrongTapDealsAgain()
+	{
+		Play(10);
+		TapMap(Scenes.CrosswalkX, 3.5f);
+		Wait(4);
+		Assert.True(Showing("AT A CROSSING: STOP, LOOK, LISTEN AND THINK!"));
+		for (int i = 0; i < 3 && Showing("TAP TO CONTINUE..."); i++)
+		{
+			TapOn("TapToContinue");
+			Wait(1.5f);
+		}
+		Assert.True(GameState.instance.Tutorials[5]);
+		Assert.True(Showing("STOP") && Showing("LOOK") && Showing("LISTEN") && Showing("THINK"));
+		TapOn("LOOK");
+		Wait(0.1f);
+		Assert.Contains(GUI.Drawn, r => r.style == "Cross");
+		Wait(2);
+		Assert.DoesNotContain(GUI.Drawn, r => r.style == "Cross" || r.style == "Tick");
+		foreach (string step in new[] { "STOP", "LOOK", "LISTEN", "THINK" })
+		{
+			TapOn(step);
+			Wait(0.1f);
+		}
+		Assert.Equal(4, GUI.Drawn.Count(r => r.style == "Tick"));
+		Wait(6);
+		Assert.True(Klang.transform.localPosition.z > 7.2f, "not across: " + Klang.transform.localPosition);
+		Assert.Null(Klang.crossWalk);
+		Assert.False(Showing("HOLD ON!") || Showing("DANGER DETECTED!"));
+		NoErrors();
+	}
+}
