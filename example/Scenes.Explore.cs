@@ -71,13 +71,13 @@ public static partial class Scenes
 		{
 			CrossWalk walk = go.AddComponent<CrossWalk>();
 			walk.size = box.size;
-			walk.from = new Vector3(0, 0, -2.5f);
-			walk.to = new Vector3(0, 0, 2.6f);
+			walk.from = new Vector3(0, 0, -1.7f);
+			walk.to = new Vector3(0, 0, 1.7f);
 			return;
 		}
 		TrafficLightCrossing crossing = go.AddComponent<TrafficLightCrossing>();
-		crossing.from = new Vector3(0, 0, -2.5f);
-		crossing.to = new Vector3(0, 0, 2.6f);
+		crossing.from = new Vector3(0, 0, -1.7f);
+		crossing.to = new Vector3(0, 0, 1.7f);
 		crossing.trafficLights = new TrafficLight[2];
 		for (int i = 0; i < 2; i++)
 		{

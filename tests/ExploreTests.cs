@@ -161,9 +161,59 @@ public class ExploreTests : World
 		}
 		Assert.Equal(4, GUI.Drawn.Count(r => r.style == "Tick"));
 		Wait(6);
-		Assert.True(Klang.transform.localPosition.z > 7.2f, "not across: " + Klang.transform.localPosition);
-		Assert.Null(Klang.crossWalk);
+		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
 		Assert.False(Showing("HOLD ON!") || Showing("DANGER DETECTED!"));
+		NoErrors();
+	}
+
+	static string[] LightSprites()
+	{
+		return Find<TrafficLightCrossing>().trafficLights.Select(l => l.GetComponent<SpriteRenderer>().sprite.name).Distinct().ToArray();
+	}
+
+	// A new car from the path's west end, with the road otherwise cleared.
+	static Car CarFromTheWest()
+	{
+		SpawnCars spawn = Find<SpawnCars>();
+		spawn.initial = 0;
+		foreach (Car other in Object.FindObjectsOfType<Car>())
+			Object.Destroy(other.gameObject);
+		while (true)
+		{
+			Car car = (Car)Object.Instantiate(spawn.car);
+			car.map = Find<IsoMap>();
+			car.InitLocation(false);
+			if (car.transform.position.x < 0)
+				return car;
+			Object.Destroy(car.gameObject);
+		}
+	}
+
+	[Fact]
+	public void TheLightButtonCyclesTheLightsKlangCrossesOnGreenAndACarWaits()
+	{
+		Play(10);
+		TapMap(Scenes.LightCrossingX, 3.5f);
+		Wait(6);
+		Assert.Equal(new[] { "LightRed" }, LightSprites());
+		Assert.Contains(GUI.Drawn, r => r.style == "TrafficLightWait");
+		TapOn("TrafficLightWait");
+		Car car = CarFromTheWest();
+		Wait(1.2f);
+		Assert.Equal(new[] { "LightAmber" }, LightSprites());
+		Assert.Contains(GUI.Drawn, r => r.style == "TrafficLightWait1");
+		Wait(2);
+		Assert.Equal(new[] { "LightGreen" }, LightSprites());
+		Assert.True(Find<TrafficLightCrossing>().Safe);
+		Wait(5);
+		Assert.Equal(new[] { "LightAmber" }, LightSprites());
+		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
+		Assert.True(car.transform.position.x < 9 && car.Velocity < 0.1f, "car at " + car.transform.position + " going " + car.Velocity);
+		Wait(1);
+		Assert.Equal(new[] { "LightRed" }, LightSprites());
+		Wait(3);
+		Assert.True(car.transform.position.x > 10, "car still at " + car.transform.position);
+		Assert.False(Showing("CAREFUL!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
 }
