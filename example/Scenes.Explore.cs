@@ -104,7 +104,7 @@ public static partial class Scenes
 				mapTiles[x + z * MapWidth] = MapTile(x, z);
 		Set(map, "tiles", mapTiles);
 		// The road's centre line, west and east ends open, a side road north from the junction.
-		map.traffic = new TrafficPath { waypoints = new List<TrafficPath.Waypoint> { Waypoint(0, 5, 1), Waypoint(12.5f, 5, 2, 3), Waypoint(16, 5), Waypoint(12.5f, 12) } };
+		map.traffic = new TrafficPath { waypoints = new List<TrafficPath.Waypoint> { Waypoint(0, 5, 1), Waypoint(13, 5, 2, 3), Waypoint(16, 5), Waypoint(13, 12) } };
 		SpawnCars spawn = mapObject.AddComponent<SpawnCars>();
 		spawn.car = CarPrefab();
 		spawn.initial = 2 + zone;

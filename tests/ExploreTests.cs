@@ -216,4 +216,37 @@ public class ExploreTests : World
 		Assert.False(Showing("CAREFUL!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
+
+	[Fact]
+	public void CarsDriveThePathTurnAtTheJunctionAndAreReplacedWhenTheyLeaveAtAnEnd()
+	{
+		Start(10);
+		Wait(0.1f);
+		Assert.Equal(2, Object.FindObjectsOfType<Car>().Length);
+		Dictionary<Car, Vector3> last = new Dictionary<Car, Vector3>();
+		List<Vector3> gone = new List<Vector3>();
+		bool turned = false;
+		for (int i = 0; i < 600; i++)
+		{
+			Wait(0.1f);
+			Car[] cars = Object.FindObjectsOfType<Car>();
+			Assert.True(cars.Length <= 2);
+			foreach (Car car in last.Keys.Where(c => !c).ToArray())
+			{
+				gone.Add(last[car]);
+				last.Remove(car);
+			}
+			foreach (Car car in cars)
+			{
+				Vector3 p = car.transform.position;
+				Assert.True(p.x < 0 || p.x >= Scenes.MapWidth || p.z >= Scenes.MapHeight || !Scenes.MapTile((int)p.x, (int)p.z).safe, "off the road at " + p);
+				turned |= p.z > 7 && car.transform.forward.z > 0.9f;
+				last[car] = p;
+			}
+		}
+		Assert.True(turned, "no car took the side road");
+		Assert.True(gone.Count >= 3 && gone.All(p => p.x < 0 || p.x > 15 || p.z > 11), string.Join(" ", gone));
+		Assert.Equal(2, Object.FindObjectsOfType<Car>().Length);
+		NoErrors();
+	}
 }
