@@ -171,13 +171,14 @@ public class ExploreTests : World
 		return Find<TrafficLightCrossing>().trafficLights.Select(l => l.GetComponent<SpriteRenderer>().sprite.name).Distinct().ToArray();
 	}
 
-	// A new car from the path's west end, with the road otherwise cleared.
-	static Car CarFromTheWest()
+	// A new car from the path's west end, by default with the road otherwise cleared.
+	static Car CarFromTheWest(bool alone = true)
 	{
 		SpawnCars spawn = Find<SpawnCars>();
 		spawn.initial = 0;
 		foreach (Car other in Object.FindObjectsOfType<Car>())
-			Object.Destroy(other.gameObject);
+			if (alone)
+				Object.Destroy(other.gameObject);
 		while (true)
 		{
 			Car car = (Car)Object.Instantiate(spawn.car);
@@ -247,6 +248,25 @@ public class ExploreTests : World
 		Assert.True(turned, "no car took the side road");
 		Assert.True(gone.Count >= 3 && gone.All(p => p.x < 0 || p.x > 15 || p.z > 11), string.Join(" ", gone));
 		Assert.Equal(2, Object.FindObjectsOfType<Car>().Length);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CarsStopAtAnOccupiedCrosswalkTheCarBehindGivesWayAndBothGoOnWhenKlangLeaves()
+	{
+		Play(10);
+		GameState.instance.CompleteTutorial(5);
+		TapMap(Scenes.CrosswalkX, 3.5f);
+		Wait(4);
+		Car first = CarFromTheWest();
+		Wait(2);
+		Car second = CarFromTheWest(false);
+		Wait(8);
+		Assert.True(first.Velocity < 0.1f && first.transform.position.x < 3, "first car at " + first.transform.position);
+		Assert.True(second.Velocity < 0.1f && second.transform.position.x < first.transform.position.x - 1, "second car at " + second.transform.position);
+		TapMap(5.5f, 2.5f);
+		Wait(5);
+		Assert.True(first.transform.position.x > 5 && second.transform.position.x > 4, "cars at " + first.transform.position + " " + second.transform.position);
 		NoErrors();
 	}
 }
