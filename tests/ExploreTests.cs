@@ -269,4 +269,37 @@ public class ExploreTests : World
 		Assert.True(first.transform.position.x > 5 && second.transform.position.x > 4, "cars at " + first.transform.position + " " + second.transform.position);
 		NoErrors();
 	}
+
+	// Sends Klang to a point (as the crossings do, danger ignored) and waits for the level it loads.
+	static void WalkToAndAwaitLevel(Vector3 point, int level)
+	{
+		Klang.MoveTo(point);
+		AudioSource sound = Find<Explore>().audio;
+		for (int i = 0; i < 100 && Application.loadedLevel == 10; i++)
+			Wait(0.1f);
+		Assert.Equal(level, Application.loadedLevel);
+		Assert.Single(sound.PlayedOneShots, c => c.name == "Complete");
+	}
+
+	[Fact]
+	public void ReachingTheObjectiveLoadsItsMiniGameAndAPartAlreadyHadIsAFlagFromThePreviousObjective()
+	{
+		Play(10);
+		Assert.True(Showing("THIS WAY!"));
+		Assert.False(Find<Collectable>().name.StartsWith("Flag"));
+		WalkToAndAwaitLevel(Scenes.Objectives[0], 1);
+
+		GameState.instance.CollectPart(1);
+		GameState.levelIndex = 1;
+		Start(10);
+		Wait(0.1f);
+		Vector3 p = Klang.transform.position;
+		Assert.Equal(new Vector2(Scenes.Objectives[0].x, Scenes.Objectives[0].z), new Vector2(p.x, p.z));
+		Collectable[] left = Object.FindObjectsOfType<Collectable>().Where(c => !c.GetComponent<Cogs>()).ToArray();
+		Assert.Equal(new[] { "Flag(Clone)" }, left.Select(c => c.name));
+		Assert.Equal(Scenes.Objectives[1].x, left[0].transform.position.x);
+		Wait(10);
+		WalkToAndAwaitLevel(Scenes.Objectives[1], 2);
+		NoErrors();
+	}
 }
