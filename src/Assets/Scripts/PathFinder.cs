@@ -64,7 +64,7 @@ public class PathFinder : MonoBehaviour {
 				{
 					GetAvailableNeighbourNodes(map, current, closed).ForEach((neighbour) => { 
 						float newG = g[current] + distance(current, neighbour); 
-						if(!open.Contains(neighbour) || g[neighbour] < newG)
+						if(!open.Contains(neighbour) || newG < g[neighbour])
 						{
 							path[neighbour] = current;
 							d[neighbour] = d[current] + 1;
