@@ -302,4 +302,88 @@ public class ExploreTests : World
 		WalkToAndAwaitLevel(Scenes.Objectives[1], 2);
 		NoErrors();
 	}
+
+	static bool[] StreetLightsShown()
+	{
+		return Object.FindObjectsOfType<StreetLight>().SelectMany(s => new[] { s.on, s.transform.FindChild("light").GetComponent<Light>().enabled, s.transform.FindChild("light").FindChild("halo").GetComponent<SpriteRenderer>().enabled }).Distinct().ToArray();
+	}
+
+	[Fact]
+	public void StreetLightsFollowDayAndNightAndTheMapMeshComesFromItsTiles()
+	{
+		Start(10);
+		Wait(0.1f);
+		Assert.Equal(0.5f, Find<MainLight>().GetComponent<Light>().intensity);
+		Assert.Equal(new[] { false }, StreetLightsShown());
+		IsoMap map = Find<IsoMap>();
+		Mesh mesh = map.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(Scenes.MapWidth * Scenes.MapHeight * 4, mesh.vertices.Length);
+		Assert.Equal(Scenes.MapWidth * Scenes.MapHeight * 6, mesh.triangles.Length);
+		int crossing = (3 + 4 * Scenes.MapWidth) * 4, kerb = (5 + 1 * Scenes.MapWidth) * 4;
+		Assert.Equal(new Vector3(5, 0.25f, 1), mesh.vertices[kerb]);
+		Assert.Equal(new Vector3(6, 0.25f, 2), mesh.vertices[kerb + 2]);
+		Assert.Equal(new Vector2(0.25f + 2f / 512, 1 - 2f / 512), mesh.uv[crossing]);
+		Assert.Equal(new Vector2(0.375f - 2f / 512, 0.875f + 2f / 512), mesh.uv[crossing + 2]);
+		Assert.Equal(new Vector3(Scenes.MapWidth, 0, Scenes.MapHeight), map.GetComponent<MeshCollider>().sharedMesh.bounds.size);
+
+		Start(12);
+		Wait(0.1f);
+		Assert.True(MainLight.nightTime);
+		Assert.Equal(0.1f, Find<MainLight>().GetComponent<Light>().intensity);
+		Assert.Equal(new[] { true }, StreetLightsShown());
+		NoErrors();
+	}
+
+	[Fact]
+	public void PathsToBlockedTilesAreEmptyGoalsWithinEightStepsAreReachedAndFartherOnesEndOnTheWay()
+	{
+		Start(10);
+		Wait(0.1f);
+		PathFinder finder = Klang.GetComponent<PathFinder>();
+		Assert.Empty(finder.FindPath(Scenes.PlayerStart, new Vector3(6.5f, 0, 2.5f)));
+		Assert.Empty(finder.FindPath(Scenes.PlayerStart, new Vector3(4.5f, 0, 0.5f)));
+		List<Vector3> far = finder.FindPath(new Vector3(0.5f, 0, 2.5f), new Vector3(15.5f, 0, 2.5f));
+		Vector3 end = far[far.Count - 1];
+		Assert.True(end.x > 5 && end.x < 9 && end.x % 1 == 0.5f && end.z % 1 == 0.5f && Find<IsoMap>().GetTile((int)end.x, (int)end.z).walkable, "ended at " + end);
+		List<Vector3> near = finder.FindPath(new Vector3(0.5f, 0, 2.5f), new Vector3(7.3f, 0, 2.2f));
+		Assert.Equal(new Vector3(7.3f, 0, 2.2f), near[near.Count - 1]);
+	}
+
+	[Fact]
+	public void TapsNearBlockedEdgesAndCornersAreClippedAQuarterTileOff()
+	{
+		Play(10);
+		TapMap(5.95f, 1.05f);
+		Wait(3);
+		Vector3 target = Scenes.Get<Vector3>(Klang, "target");
+		Assert.Equal(5.75f, target.x, 3);
+		Assert.Equal(1.25f, target.z, 3);
+		TapMap(7.05f, 3.05f);
+		Wait(4);
+		target = Scenes.Get<Vector3>(Klang, "target");
+		Assert.Equal(7.25f, target.x, 3);
+		Assert.Equal(3.25f, target.z, 3);
+		TapMap(7.5f, 3.95f);
+		Wait(2);
+		Assert.Equal(3.95f, Scenes.Get<Vector3>(Klang, "target").z, 2);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CarsStartOnlyAtOpenEndsAndNeverTurnBack()
+	{
+		Start(10);
+		TrafficPath path = Find<IsoMap>().traffic;
+		List<TrafficPath.Waypoint> points = path.waypoints;
+		HashSet<int> starts = new HashSet<int>(), next = new HashSet<int>();
+		for (int i = 0; i < 60; i++)
+		{
+			starts.Add(points.IndexOf(path.GetStartingPoint()));
+			next.Add(points.IndexOf(path.GetRandomConnectedWaypoint(points[0], points[1])));
+		}
+		Assert.Equal(new[] { 0, 2, 3 }, starts.OrderBy(i => i));
+		Assert.Equal(new[] { 2, 3 }, next.OrderBy(i => i));
+		Assert.Equal(new[] { 1 }, new[] { points.IndexOf(path.GetRandomConnectedWaypoint(null, points[3])) });
+		Assert.Null(path.GetRandomConnectedWaypoint(points[1], points[2]));
+	}
 }
