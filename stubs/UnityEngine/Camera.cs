@@ -7,8 +7,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
 		[System.NonSerialized]
 		float fixedAspect;

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public bool castShadows = true;
 		public bool receiveShadows = true;
 		public string sortingLayerName = "Default";
-		public int sortingOrder;
 		public Material sharedMaterial;
 		[NonSerialized]
 		bool instanced;
@@ -296,11 +295,7 @@ namespace UnityEngine
 
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		PingPong = 4
 	}
 
 	public enum PlayMode
@@ -347,12 +342,6 @@ namespace UnityEngine
 				state.enabled = state == played;
 			return true;
 		}
-
-		public bool IsPlaying(string clipName)
-		{
-			AnimationState state = this[clipName];
-			return state != null && state.enabled;
-		}
 	}
 
 	public static class Resources
@@ -373,18 +362,13 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
 		CancelOnInput,
 		Hidden
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None,
-		AspectFit,
-		AspectFill,
-		Fill
+		AspectFit
 	}
 
 	public static class Handheld

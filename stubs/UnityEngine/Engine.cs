@@ -442,11 +442,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 
 	public static class Time
@@ -539,11 +534,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			Engine.Log.Add(message == null ? "Null" : message.ToString());
-		}
-
-		public static void LogError(object message)
-		{
-			Engine.Errors.Add(message == null ? "Null" : message.ToString());
 		}
 	}
 }

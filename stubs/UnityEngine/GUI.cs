@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		MouseDown = 0,
 		MouseUp = 1,
-		MouseMove = 2,
 		MouseDrag = 3,
 		Repaint = 7,
 		Layout = 8,
@@ -18,8 +17,7 @@ namespace UnityEngine
 		mouseDown = 0,
 		mouseUp = 1,
 		mouseDrag = 3,
-		repaint = 7,
-		layout = 8
+		repaint = 7
 	}
 
 	public enum ScaleMode
@@ -236,11 +234,6 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
 			Record("Label", position, text, style.name);
-		}
-
-		public static void Label(Rect position, string text)
-		{
-			Label(position, text, "label");
 		}
 
 		public static void Box(Rect position, string text, GUIStyle style)

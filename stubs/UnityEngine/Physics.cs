@@ -11,11 +11,6 @@ namespace UnityEngine
 		public float distance;
 		public Vector2 textureCoord;
 		public Collider collider;
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
 	}
 
 	public abstract class Collider : Component

@@ -1,22 +1,15 @@
 // Stand-in for Unity 4's textures and the few drawing calls the game makes on them: textures hold
 // pixels (rows from the bottom), Graphics.DrawTexture copies through GL's pixel matrix, Blit copies
 // (its material is not run), ReadPixels and GetPixels read back. No shading anywhere else.
-using System;
-
 namespace UnityEngine
 {
 	public enum FilterMode
 	{
-		Point,
-		Bilinear,
-		Trilinear
+		Bilinear
 	}
 
 	public enum RenderTextureFormat
 	{
-		ARGB32,
-		Depth,
-		ARGBHalf,
 		Default = 7
 	}
 
@@ -64,16 +57,6 @@ namespace UnityEngine
 		public Color[] GetPixels()
 		{
 			return (Color[])pixels.Clone();
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
 		}
 
 		public void ReadPixels(Rect source, int destX, int destY)
