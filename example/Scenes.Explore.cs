@@ -145,12 +145,8 @@ public static partial class Scenes
 		go.transform.position = PlayerStart - go.transform.forward * 40;
 		go.GetComponent<Camera>().orthographicSize = 2.5f;
 		Explore explore = go.AddComponent<Explore>();
-		explore.skin = Skin("ExploreSkin");
+		Chassis(explore, "ExploreSkin", false);
 		explore.handheldSkin = Skin("ExploreHandheldSkin");
-		explore.left = SpriteArt("ChassisLeft");
-		explore.right = SpriteArt("ChassisRight");
-		explore.top = SpriteArt("ChassisTop");
-		explore.bottom = SpriteArt("ChassisBottom");
 		explore.indicator = Art("Indicator", 128, 128);
 		explore.indicatorShadow = Art("IndicatorShadow", 128, 128);
 		explore.player = player;

@@ -24,13 +24,9 @@ public static partial class Scenes
 		GameObject go = MainCamera(new Vector3(-1, 0, -10), true);
 		go.GetComponent<Camera>().orthographicSize = 0.375f;
 		LevelSelectGUI gui = go.AddComponent<LevelSelectGUI>();
-		gui.skin = Skin("LevelSelectSkin");
+		Chassis(gui, "LevelSelectSkin", false);
 		gui.handheldSkin = Skin("LevelSelectHandheldSkin");
 		gui.homeIcon = Art("HomeIcon");
-		gui.left = SpriteArt("ChassisLeft");
-		gui.right = SpriteArt("ChassisRight");
-		gui.top = SpriteArt("ChassisTop");
-		gui.bottom = SpriteArt("ChassisBottom");
 		gui.logo = Art("Logo");
 		gui.ship = ship;
 		gui.seatbeltLevel = 13;

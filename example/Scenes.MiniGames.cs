@@ -37,7 +37,7 @@ public static partial class Scenes
 
 		GameObject go = MainCamera(new Vector3(0, 0, -10), false);
 		HazardZapper game = go.AddComponent<HazardZapper>();
-		Chassis(game, true);
+		Chassis(game, "MiniGameSkin", true);
 		game.zappers = zappers;
 		game.spawns = spawns;
 		game.maxTime = 40;
@@ -84,7 +84,7 @@ public static partial class Scenes
 
 		GameObject go = MainCamera(new Vector3(0, 0, -1), false);
 		Distractions game = go.AddComponent<Distractions>();
-		Chassis(game, true);
+		Chassis(game, "MiniGameSkin", true);
 		game.distractions = distractions;
 		game.eyes = eyes;
 		game.maxDistractions = 5;
@@ -139,7 +139,7 @@ public static partial class Scenes
 
 		GameObject go = MainCamera(new Vector3(0, 0, -1), false);
 		ForceField game = go.AddComponent<ForceField>();
-		Chassis(game, true);
+		Chassis(game, "MiniGameSkin", true);
 		game.field = draw;
 		game.completeSound1 = Clip("Complete1");
 		game.completeSound2 = Clip("Complete2");
@@ -192,7 +192,7 @@ public static partial class Scenes
 
 		GameObject go = MainCamera(new Vector3(0, 0, -1), false);
 		Seatbelts game = go.AddComponent<Seatbelts>();
-		Chassis(game, false);
+		Chassis(game, "MiniGameSkin", false);
 		game.seatbelts = belts;
 		game.bots = bots;
 		game.lights = lights;
@@ -213,15 +213,6 @@ public static partial class Scenes
 	}
 
 	// The chassis art and skin every mini-game controller draws.
-	static void Chassis(object game, bool progressBar)
-	{
-		Set(game, "skin", Skin("MiniGameSkin"));
-		foreach (string side in new[] { "left", "right", "top", "bottom" })
-			Set(game, side, SpriteArt("Chassis" + side));
-		if (progressBar)
-			Set(game, "progressBarFill", Art("ProgressBarFill"));
-	}
-
 	// How to play, game over, pause, loading and blur on the controller's camera object.
 	static void Screens(GameObject go, HowToPlay howToPlay, int tutorial, int part, string failDescription)
 	{
