@@ -140,14 +140,22 @@ public class MiniGameTests : MiniGameWorld
 		Drag(OnScreen(new Vector3(-0.4f, 0, 0)), OnScreen(new Vector3(0.4f, 0, 0)));
 	}
 
+	static Color[] Pixels(RenderTexture texture)
+	{
+		Graphics.SetRenderTarget(texture);
+		Texture2D read = new Texture2D(texture.width, texture.height);
+		read.ReadPixels(new Rect(0, 0, texture.width, texture.height), 0, 0);
+		return read.GetPixels();
+	}
+
 	[Fact]
 	public void SwipingPaintsTheFieldUntilItCloaksTheShip()
 	{
 		Play(3);
 		DrawField field = Find<DrawField>();
 		Swipe();
-		Assert.Contains(field.drawing.ReadAll(), c => c.r > 0.5f);
-		Assert.Contains(field.field.ReadAll(), c => c.r > 0.5f);
+		Assert.Contains(Pixels(field.drawing), c => c.r > 0.5f);
+		Assert.Contains(Pixels(field.field), c => c.r > 0.5f);
 		Wait(1);
 		Assert.True(field.progress >= 0.24f, "progress " + field.progress);
 		Wait(1);

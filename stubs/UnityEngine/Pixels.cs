@@ -106,11 +106,6 @@ namespace UnityEngine
 		public void DiscardContents()
 		{
 		}
-
-		public Color[] ReadAll()
-		{
-			return (Color[])pixels.Clone();
-		}
 	}
 
 	public static class GL
