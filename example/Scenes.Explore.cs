@@ -186,5 +186,9 @@ public static partial class Scenes
 			light.gameObject.AddComponent<Light>();
 			SpriteObject("halo", light);
 		}
+		// The bin on tiles (6, 1) and (6, 2): a box with its sprite from the street furniture atlas.
+		GameObject bin = Make("Bin", mapObject.transform, new Vector3(7, 0, 3));
+		bin.transform.localScale = new Vector3(1, 1, 2);
+		bin.AddComponent<IsoSpriteNew>().sprite = Sprite.Create(Art("StreetFurniture", 256, 256), new Rect(64, 128, 64, 128), new Vector2(0.5f, 0));
 	}
 }

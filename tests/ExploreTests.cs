@@ -309,7 +309,7 @@ public class ExploreTests : World
 	}
 
 	[Fact]
-	public void StreetLightsFollowDayAndNightAndTheMapMeshComesFromItsTiles()
+	public void StreetLightsFollowDayAndNightAndTheMeshesComeFromTilesAndSprites()
 	{
 		Start(10);
 		Wait(0.1f);
@@ -325,6 +325,10 @@ public class ExploreTests : World
 		Assert.Equal(new Vector2(0.25f + 2f / 512, 1 - 2f / 512), mesh.uv[crossing]);
 		Assert.Equal(new Vector2(0.375f - 2f / 512, 0.875f + 2f / 512), mesh.uv[crossing + 2]);
 		Assert.Equal(new Vector3(Scenes.MapWidth, 0, Scenes.MapHeight), map.GetComponent<MeshCollider>().sharedMesh.bounds.size);
+		IsoSpriteNew bin = Find<IsoSpriteNew>();
+		Assert.Equal(new Vector3(-1, 1, -1), bin.GetComponent<MeshFilter>().mesh.vertices[5]);
+		Material binMaterial = bin.renderer.sharedMaterial;
+		Assert.Equal(new[] { 0.25f, 0.5f, 0.5f, 1f }, new[] { "_Left", "_Right", "_Top", "_Bottom" }.Select(binMaterial.GetFloat));
 
 		Start(12);
 		Wait(0.1f);
