@@ -18,7 +18,9 @@ public static partial class Scenes
 	static void ZapperGame(int part)
 	{
 		SpriteObject("Street", null, new Vector3(0, 0, 5));
-		Quad("Clouds", new Vector3(0, 3, 4), 16, false).AddComponent<AnimateUVs>();
+		GameObject clouds = Quad("Clouds", new Vector3(0, 3, 4), 16, false);
+		clouds.AddComponent<AnimateUVs>();
+		clouds.AddComponent<RenderLayer>().layerName = "Background";
 		Hazard[] hazards = { HazardPrefab("Car", true), HazardPrefab("Phone", true), HazardPrefab("Headphones", true), HazardPrefab("Crossing", false), HazardPrefab("TrafficLight", false) };
 		SpawnPoint[] spawns = new SpawnPoint[5];
 		for (int i = 0; i < spawns.Length; i++)

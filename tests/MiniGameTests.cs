@@ -289,6 +289,7 @@ public class MiniGameTests : MiniGameWorld
 		Hazard icon = Next(false), hazard = Next(true);
 		Assert.True(hazard.glow.color.r > hazard.glow.color.g && icon.glow.color.g > icon.glow.color.r);
 		Vector2 clouds = Find<AnimateUVs>().renderer.material.GetTextureOffset("_MainTex");
+		Assert.Equal("Background", Find<AnimateUVs>().renderer.sortingLayerName);
 		TapAt(hazard.transform.position);
 		Wait(0.1f);
 		Assert.True(Quaternion.Angle(Quaternion.identity, hazard.sprite.transform.rotation) > 1);
