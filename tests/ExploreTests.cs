@@ -326,7 +326,7 @@ public class ExploreTests : World
 		Assert.Equal(new Vector2(0.375f - 2f / 512, 0.875f + 2f / 512), mesh.uv[crossing + 2]);
 		Assert.Equal(new Vector3(Scenes.MapWidth, 0, Scenes.MapHeight), map.GetComponent<MeshCollider>().sharedMesh.bounds.size);
 		IsoSpriteNew bin = Find<IsoSpriteNew>();
-		Assert.Equal(new Vector3(-1, 1, -1), bin.GetComponent<MeshFilter>().mesh.vertices[5]);
+		Assert.Equal(new Vector3(-1, 1, -1), bin.GetComponent<MeshFilter>().sharedMesh.vertices[5]);
 		Material binMaterial = bin.renderer.sharedMaterial;
 		Assert.Equal(new[] { 0.25f, 0.5f, 0.5f, 1f }, new[] { "_Left", "_Right", "_Top", "_Bottom" }.Select(binMaterial.GetFloat));
 

@@ -142,7 +142,7 @@ public class MenuTests : World
 		GUIRecord purchase = GUI.Drawn.Single(r => r.style == "LiftoffPurchase");
 		Assert.Equal("Box", purchase.kind);
 		Assert.True(purchase.color.a < 1);
-		Tap(purchase.screen.center.x, purchase.screen.center.y);
+		Tap(purchase.screen);
 		Wait(0.5f);
 		Assert.False(GameState.instance.Unlocked);
 		Assert.Equal(20000, GameState.instance.Cogs);

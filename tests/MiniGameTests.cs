@@ -107,7 +107,7 @@ public class MiniGameTests : MiniGameWorld
 			Distraction d = Find<Distraction>();
 			Assert.NotNull(d);
 			Wait(1);
-			Assert.Equal(Mathf.Sign(d.transform.position.x), Mathf.Sign(eye.target.x));
+			Assert.Equal(System.Math.Sign(d.transform.position.x), System.Math.Sign(eye.target.x));
 			for (int taps = 0; d.GetComponent<SpriteRenderer>().color.a == 1 && taps < 40; taps++)
 			{
 				TapOn(d.transform.position.x > 0 ? "ButtonLeft" : "ButtonRight");

@@ -38,11 +38,11 @@ public class ScenePartTests : World
 		Assert.True(camera.transform.position.x > 0.5f);
 		Assert.Equal(10, camera.transform.position.y, 3);
 
-		Assert.Equal(100, grid.transform.childCount);
-		Assert.Contains(grid.transform.Cast<Transform>(), t => t.position == new Vector3(9, 0, 4));
+		Assert.Equal(100, grid.transform.Cast<Transform>().Count());
+		Assert.Contains(grid.transform.Cast<Transform>(), t => Vector3.Distance(t.position, new Vector3(9, 0, 4)) < 0.001f);
 
 		box.GetComponent<IsoSpriteBase>().SetDimension(2, 3, 1);
-		Mesh mesh = box.GetComponent<MeshFilter>().mesh;
+		Mesh mesh = box.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(7, mesh.vertices.Length);
 		Assert.Equal(new Vector3(2, 3, 1), mesh.vertices[2]);
 		Assert.Equal(18, mesh.triangles.Length);

@@ -37,6 +37,12 @@ public abstract class World : IDisposable
 		Input("click", x.ToString(System.Globalization.CultureInfo.InvariantCulture), y.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 
+	// Taps the middle of a screen rect.
+	protected static void Tap(Rect screen)
+	{
+		Tap(screen.x + screen.width / 2, screen.y + screen.height / 2);
+	}
+
 	protected static void Drag(Vector2 from, Vector2 to, int steps = 10)
 	{
 		Engine.MouseDown(from.x, from.y);
@@ -63,7 +69,7 @@ public abstract class World : IDisposable
 	{
 		GUIRecord r = GUI.Drawn.FirstOrDefault(d => d.text == textOrStyle && d.kind != "Label") ?? GUI.Drawn.FirstOrDefault(d => d.style == textOrStyle);
 		Assert.True(r != null, "nothing shown as " + textOrStyle + ": " + string.Join(" | ", GUI.Drawn.Select(d => d.text + "/" + d.style)));
-		Tap(r.screen.center.x, r.screen.center.y);
+		Tap(r.screen);
 	}
 
 	protected static T Find<T>() where T : UnityEngine.Object

@@ -4,6 +4,5 @@ using UnityEngine;
 
 public class BlurEffect : MonoBehaviour
 {
-	public int iterations = 3;
 	public float blurSpread = 0.6f;
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public RenderTexture targetTexture;
-		[System.NonSerialized]
-		float fixedAspect;
 
 		public static Camera main
 		{
@@ -34,8 +32,7 @@ namespace UnityEngine
 
 		public float aspect
 		{
-			get { return fixedAspect > 0 ? fixedAspect : pixelWidth / pixelHeight; }
-			set { fixedAspect = value; }
+			get { return pixelWidth / pixelHeight; }
 		}
 
 		public Matrix4x4 worldToCameraMatrix

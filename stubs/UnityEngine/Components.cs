@@ -96,7 +96,6 @@ namespace UnityEngine
 
 		public Mesh mesh
 		{
-			get { return sharedMesh; }
 			set { sharedMesh = value; }
 		}
 	}
@@ -256,15 +255,10 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 		[NonSerialized]
-		public bool isPlaying;
-		[NonSerialized]
 		public readonly List<AudioClip> PlayedOneShots = new List<AudioClip>();
-		[NonSerialized]
-		public double scheduledAt = -1;
 
 		public void Play()
 		{
-			isPlaying = true;
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
@@ -274,14 +268,10 @@ namespace UnityEngine
 
 		public void PlayScheduled(double time)
 		{
-			scheduledAt = time;
-			isPlaying = true;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
-			scheduledAt = -1;
 		}
 	}
 
@@ -295,20 +285,18 @@ namespace UnityEngine
 
 	public enum WrapMode
 	{
-		PingPong = 4
+		PingPong
 	}
 
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
-		StopAll = 4
+		StopSameLayer,
+		StopAll
 	}
 
 	public class AnimationState
 	{
-		public string name;
 		public float speed = 1f;
-		public bool enabled;
 	}
 
 	public class Animation : Behaviour
@@ -326,7 +314,7 @@ namespace UnityEngine
 				{
 					states = new Dictionary<string, AnimationState>();
 					foreach (string clip in clips)
-						states[clip] = new AnimationState { name = clip };
+						states[clip] = new AnimationState();
 				}
 				AnimationState state;
 				return states.TryGetValue(clipName, out state) ? state : null;
@@ -335,12 +323,7 @@ namespace UnityEngine
 
 		public bool Play(string clipName, PlayMode mode = PlayMode.StopSameLayer)
 		{
-			AnimationState played = this[clipName];
-			if (played == null)
-				return false;
-			foreach (AnimationState state in states.Values)
-				state.enabled = state == played;
-			return true;
+			return this[clipName] != null;
 		}
 	}
 

@@ -25,7 +25,6 @@ namespace UnityEngine
 		internal static double clock;
 
 		public static readonly List<string> Errors = new List<string>();
-		public static readonly List<string> Log = new List<string>();
 
 		internal static int NextOrder()
 		{
@@ -45,7 +44,6 @@ namespace UnityEngine
 			levels.Clear();
 			inputs.Clear();
 			Errors.Clear();
-			Log.Clear();
 			pendingLevel = null;
 			pendingLoad = null;
 			clock = 0;
@@ -529,11 +527,11 @@ namespace UnityEngine
 		}
 	}
 
+	// The game's log lines go nowhere: the host reads the screen, not the log.
 	public static class Debug
 	{
 		public static void Log(object message)
 		{
-			Engine.Log.Add(message == null ? "Null" : message.ToString());
 		}
 	}
 }

@@ -8,16 +8,16 @@ namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0,
-		MouseUp = 1,
-		MouseDrag = 3,
-		Repaint = 7,
-		Layout = 8,
-		Used = 12,
-		mouseDown = 0,
-		mouseUp = 1,
-		mouseDrag = 3,
-		repaint = 7
+		MouseDown,
+		MouseUp,
+		MouseDrag,
+		Repaint,
+		Layout,
+		Used,
+		mouseDown = MouseDown,
+		mouseUp = MouseUp,
+		mouseDrag = MouseDrag,
+		repaint = Repaint
 	}
 
 	public enum ScaleMode
@@ -85,12 +85,10 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public string text;
-		public Texture image;
 
 		public GUIContent(string text, Texture image = null)
 		{
 			this.text = text;
-			this.image = image;
 		}
 	}
 

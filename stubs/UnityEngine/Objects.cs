@@ -93,7 +93,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keep;
 		internal bool prefab;
-		internal readonly int order;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -104,7 +103,6 @@ namespace UnityEngine
 		public GameObject(string name)
 		{
 			this.name = name;
-			order = Engine.NextOrder();
 			Engine.objects.Add(this);
 			AddComponent<Transform>();
 		}
@@ -132,8 +130,8 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				if (GetComponent(req.m_Type0) == null)
-					AddComponent(req.m_Type0);
+				if (GetComponent(req.requiredType) == null)
+					AddComponent(req.requiredType);
 			Component c = (Component)Activator.CreateInstance(type);
 			Attach(c);
 			Engine.Awaken(c);
@@ -299,11 +297,6 @@ namespace UnityEngine
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
 		public Transform FindChild(string childName)
 		{
 			foreach (Transform child in children)
@@ -372,11 +365,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
+		internal readonly Type requiredType;
 
 		public RequireComponent(Type requiredComponent)
 		{
-			m_Type0 = requiredComponent;
+			requiredType = requiredComponent;
 		}
 	}
 
@@ -408,7 +401,6 @@ namespace UnityEngine
 
 	public interface ISerializationCallbackReceiver
 	{
-		void OnBeforeSerialize();
 		void OnAfterDeserialize();
 	}
 

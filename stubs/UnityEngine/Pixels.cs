@@ -10,7 +10,7 @@ namespace UnityEngine
 
 	public enum RenderTextureFormat
 	{
-		Default = 7
+		Default
 	}
 
 	public class Texture : Object
