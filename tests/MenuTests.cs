@@ -84,6 +84,9 @@ public class MenuTests : World
 		Assert.True(Showing("GO TO ZONES"));
 		Assert.Equal(2, GUI.Drawn.Count(r => r.text == "BUY"));
 		Assert.Equal("UpgradeButtonCostRed", GUI.Drawn.First(r => r.text == "150").style);
+		Rect buy = Shown("BUY").screen;
+		Drag(new Vector2(buy.x - 300, buy.y + buy.height / 2), new Vector2(buy.x + buy.width / 2, buy.y + buy.height / 2));
+		Assert.Equal(120, GameState.instance.Cogs);
 		TapOn("BUY");
 		Wait(0.5f);
 		Assert.Equal(70, GameState.instance.Cogs);

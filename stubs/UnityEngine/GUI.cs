@@ -118,6 +118,10 @@ namespace UnityEngine
 		static List<GUIRecord> drawing;
 		static GUISkin currentSkin;
 		internal static Vector2 mouseDelta;
+		// The behaviour whose OnGUI runs and how many buttons it has drawn in this pass; the button
+		// that took the last press is known by the same two, until its release.
+		static Behaviour owner, hotOwner;
+		static int controls, hotControl;
 
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static Color color = Color.white;
@@ -140,6 +144,8 @@ namespace UnityEngine
 		{
 			List<Behaviour> behaviours = Engine.SceneBehaviours().FindAll(b => b.enabled && b.started && Engine.FindMethod(b.GetType(), "OnGUI") != null);
 			Pass(behaviours, EventType.Layout);
+			if (input == EventType.MouseDown)
+				hotOwner = null;
 			if (input.HasValue)
 				Pass(behaviours, input.Value);
 			drawing = new List<GUIRecord>();
@@ -169,6 +175,8 @@ namespace UnityEngine
 				currentSkin = null;
 				frames.Clear();
 				frames.Push(new Frame { offset = Vector2.zero, clip = new Rect(0, 0, Screen.width, Screen.height) });
+				owner = b;
+				controls = 0;
 				Engine.Send(b, "OnGUI");
 				depths[b] = depth;
 			}
@@ -217,16 +225,31 @@ namespace UnityEngine
 			drawing.Add(new GUIRecord { kind = kind, text = text, style = style, screen = screen, color = color });
 		}
 
+		// A press on a button makes it the hot one and uses the event; it fires on the release of that
+		// press, if the release is inside it too.
 		static bool Pressed(Rect position)
 		{
+			int control = ++controls;
 			Event e = Event.current;
-			if (e == null || e.type != EventType.MouseUp)
+			if (e == null || (e.type != EventType.MouseDown && e.type != EventType.MouseUp))
 				return false;
 			Vector2 screen = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
-			if (!position.Contains(e.mousePosition) || !Top.clip.Contains(screen))
+			bool inside = position.Contains(e.mousePosition) && Top.clip.Contains(screen);
+			if (e.type == EventType.MouseDown)
+			{
+				if (inside)
+				{
+					hotOwner = owner;
+					hotControl = control;
+					e.Use();
+				}
 				return false;
+			}
+			if (hotOwner != owner || hotControl != control)
+				return false;
+			hotOwner = null;
 			e.Use();
-			return true;
+			return inside;
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style)
