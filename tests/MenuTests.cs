@@ -98,6 +98,7 @@ public class MenuTests : World
 		TapOn("PartsTabUnselected");
 		Wait(0.5f);
 		Assert.Contains(GUI.Drawn, r => r.text == "WOBBLECOIL");
+		Assert.True(Showing("THE SPRINGS ARE FIXED") && Showing("FIND THE SPARK PLUGS") && !Showing("THE SPARK PLUGS ARE FIXED"));
 		GUIRecord ticked = GUI.Drawn.Single(r => r.style == "CheckboxTicked");
 		Assert.Equal(Shown("WOBBLECOIL").screen.y, ticked.screen.y - 90, 1);
 		float before = Shown("SPINKLEGROTS").screen.y;

@@ -591,7 +591,7 @@ public class LevelSelectGUI : MonoBehaviour
 		{
 			GUIMetrics.DrawSprite( new Rect( 0.0f, 0.0f, 298, 298 ), partItems[ index ].disabledIcon );
 			GUI.Label( new Rect( 264.0f, 0.0f, 432.0f , 264.0f ), partItems[ index ].name.ToUpper(), GUI.skin.GetStyle( "PartItemTitleDisabled" ) );
-			GUI.Label( new Rect( 264.0f, 0.0f, 432.0f , 264.0f ), partItems[ index ].descriptionObtained, GUI.skin.GetStyle( "PartItemLabelDisabled" ) );
+			GUI.Label( new Rect( 264.0f, 0.0f, 432.0f , 264.0f ), partItems[ index ].descriptionNeeded, GUI.skin.GetStyle( "PartItemLabelDisabled" ) );
 			GUI.Box( new Rect( 720.0f, 90.0f, 90.0f, 90.0f ), string.Empty, GUI.skin.GetStyle( "CheckboxUnticked" ) );
 		}
 		GUI.EndGroup();
