@@ -48,7 +48,7 @@ public static partial class Scenes
 		game.hitSuccess = Clip("HitSuccess");
 		game.hitFail = Clip("HitFail");
 		game.ambient = Ambient("Traffic");
-		Screens(go, go.AddComponent<ZapperHTP>(), 6, part, null);
+		Screens(go, go.AddComponent<ZapperHTP>(), 6, part, null, "try again and zap only the hazards");
 	}
 
 	static Hazard HazardPrefab(string name, bool isHazard)
@@ -96,7 +96,7 @@ public static partial class Scenes
 		game.distractionDespawn = Clip("Despawn");
 		game.success = Clip("Success");
 		game.ambient = Ambient("Street");
-		Screens(go, go.AddComponent<DistractionHTP>(), 7, part, "Wuh-oh! Klang got too distracted to cross safely.");
+		Screens(go, go.AddComponent<DistractionHTP>(), 7, part, "Wuh-oh! Klang got too distracted to cross safely.", "try again and keep Klang's eyes on the road");
 	}
 
 	static Eye MakeEye(string name, Transform parent, Vector3 position)
@@ -146,7 +146,7 @@ public static partial class Scenes
 		game.completeSound1 = Clip("Complete1");
 		game.completeSound2 = Clip("Complete2");
 		game.ambient = Ambient("Hum");
-		Screens(go, go.AddComponent<ForceFieldHTP>(), 8, part, null);
+		Screens(go, go.AddComponent<ForceFieldHTP>(), 8, part, null, null);
 	}
 
 	// Level 13: liftoff. Four seats one unit from the camera, each with a bot, a shake, a light and a
@@ -203,10 +203,8 @@ public static partial class Scenes
 		game.ambient = Ambient("CabinHum");
 		game.rocket = Ambient("Rocket");
 		game.countdownClip = Ambient("Countdown");
-		Screens(go, go.AddComponent<SeatbeltHTP>(), 9, 0, "Wuh-oh! A babybot wasn't buckled in for lift-off.");
-		GameOverScreen gameOver = go.GetComponent<GameOverScreen>();
-		gameOver.cogs = 0;
-		gameOver.failCTA = "try again and keep them all strapped in";
+		Screens(go, go.AddComponent<SeatbeltHTP>(), 9, 0, "Wuh-oh! A babybot wasn't buckled in for lift-off.", "try again and keep them all strapped in");
+		go.GetComponent<GameOverScreen>().cogs = 0;
 		EndGameScreen end = go.AddComponent<EndGameScreen>();
 		end.overlay = Art("EndGameOverlay");
 		end.skin = Skin("EndGameSkin");
@@ -214,9 +212,9 @@ public static partial class Scenes
 		ResetConfirm(go);
 	}
 
-	// The chassis art and skin every mini-game controller draws.
-	// How to play, game over, pause, loading and blur on the controller's camera object.
-	static void Screens(GameObject go, HowToPlay howToPlay, int tutorial, int part, string failDescription)
+	// How to play, game over, pause, loading and blur on the controller's camera object; a null
+	// failure text keeps the game over screen's own, which is the cloak's.
+	static void Screens(GameObject go, HowToPlay howToPlay, int tutorial, int part, string failDescription, string failCTA)
 	{
 		howToPlay.skin = Skin("HowToPlaySkin");
 		howToPlay.overlay = Art("HowToPlayOverlay");
@@ -235,6 +233,8 @@ public static partial class Scenes
 		gameOver.partDescription = "NOW KLANG CAN FIX THE " + PartEnglish[part] + "!";
 		if (failDescription != null)
 			gameOver.failDescription = failDescription;
+		if (failCTA != null)
+			gameOver.failCTA = failCTA;
 		gameOver.partIndex = part;
 		gameOver.cogs = 100;
 		gameOver.levelSelect = gameOver.levelShip = 0;

@@ -84,7 +84,7 @@ public class LiftoffTests : MiniGameWorld
 		BuckleAll();
 		Wait(40);
 		Assert.Empty(Handheld.Movies);
-		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! A babybot wasn't buckled in for lift-off."));
+		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! A babybot wasn't buckled in for lift-off.") && Showing("try again and keep them all strapped in"));
 		NoErrors();
 	}
 

@@ -87,7 +87,7 @@ public class MiniGameTests : MiniGameWorld
 		Hazard icon = Next(false);
 		TapAt(icon.transform.position);
 		Wait(1.5f);
-		Assert.True(Showing("UNLUCKY") && Showing("Wuh! You zapped a safety icon. Klang needs them to cross safely."));
+		Assert.True(Showing("UNLUCKY") && Showing("Wuh! You zapped a safety icon. Klang needs them to cross safely.") && Showing("try again and zap only the hazards"));
 
 		Play(4);
 		Wait(40);
@@ -130,7 +130,7 @@ public class MiniGameTests : MiniGameWorld
 		float attention = Fill("ProgressBarFill");
 		Wait(30);
 		Assert.True(Fill("ProgressBarFill") < attention);
-		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! Klang got too distracted to cross safely."));
+		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! Klang got too distracted to cross safely.") && Showing("try again and keep Klang's eyes on the road"));
 		NoErrors();
 	}
 
@@ -172,7 +172,7 @@ public class MiniGameTests : MiniGameWorld
 		Drag(OnScreen(new Vector3(-0.4f, 0.3f, 0)), OnScreen(new Vector3(-0.3f, 0.3f, 0)));
 		Wait(31);
 		Assert.True(Find<DrawField>().progress < 0.24f);
-		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! The ship is still visible"));
+		Assert.True(Showing("UNLUCKY") && Showing("Wuh-oh! The ship is still visible") && Showing("try again and hide it from the enemy agents"));
 		NoErrors();
 	}
 
