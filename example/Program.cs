@@ -11,13 +11,14 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		int level = args.Length > 0 ? int.Parse(args[0]) : 0;
-		string folder = Path.GetFullPath(args.Length > 1 ? args[1] : "save");
-		Directory.CreateDirectory(folder);
-		if (!Engine.HasLevel(level) && (level < 0 || level > 13))
+		Scenes.Register();
+		if (!Engine.HasLevel(level))
 		{
 			Console.Error.WriteLine("No level " + level);
 			return 2;
 		}
+		string folder = Path.GetFullPath(args.Length > 1 ? args[1] : "save");
+		Directory.CreateDirectory(folder);
 		Scenes.Start(level, folder);
 		int errors = 0;
 		string line;
@@ -75,11 +76,15 @@ public static class Program
 		return string.Empty;
 	}
 
-	// The loaded level, the GUI of the last Repaint, and where each enabled renderer's object is on screen.
+	// The loaded level, the full-screen movies played since the last show, the GUI of the last Repaint,
+	// and where each enabled renderer's object is on screen.
 	public static string Show()
 	{
 		StringWriter w = new StringWriter();
 		w.WriteLine("level " + Application.loadedLevel + " at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s");
+		foreach (string movie in Handheld.Movies)
+			w.WriteLine("  movie " + movie);
+		Handheld.Movies.Clear();
 		foreach (GUIRecord r in GUI.Drawn)
 			w.WriteLine("  " + r);
 		Camera camera = Camera.main;

@@ -13,6 +13,8 @@ public class StartTests : World
 		Start(0);
 		Wait(2);
 		Assert.Equal(new[] { "Intro.mp4" }, Handheld.Movies);
+		Assert.Contains("movie Intro.mp4", Input("show"));
+		Assert.DoesNotContain("movie", Input("show"));
 		Assert.True(Showing("PARTS") && Showing("0 of 9") && Showing("x0"));
 		Assert.True(Showing("HELLO! I'M KLANG. MY SHIP IS BROKEN AND I NEED TO GET HOME."));
 		Assert.False(Showing("PLAY"));

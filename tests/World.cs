@@ -27,9 +27,9 @@ public abstract class World : IDisposable
 		Engine.Run(seconds, Program.Step);
 	}
 
-	protected static void Input(params string[] words)
+	protected static string Input(params string[] words)
 	{
-		Program.Command(words);
+		return Program.Command(words);
 	}
 
 	protected static void Tap(float x, float y)
