@@ -204,17 +204,19 @@ public class MiniGameTests : MiniGameWorld
 	}
 
 	[Theory]
-	[InlineData("BACK TO ZONES", 0)]
-	[InlineData("GO TO SHIP", 0)]
-	[InlineData("REPLAY", 7)]
-	public void ALossOffersItsButtons(string button, int level)
+	[InlineData("BACK TO ZONES", 0, false)]
+	[InlineData("GO TO SHIP", 0, true)]
+	[InlineData("REPLAY", 7, false)]
+	public void ALossOffersItsButtons(string button, int level, bool ship)
 	{
 		Play(7);
+		GameState.instance.FirstRun(); // a returning player: the intro does not take the place of the ship
 		TapAt(Next(false).transform.position);
 		Wait(3);
 		TapOn(button);
 		Wait(4);
 		Assert.Equal(level, Application.loadedLevel);
+		Assert.Equal(ship, Showing("GO TO ZONES"));
 		Assert.Equal(0, GameState.instance.Cogs);
 		NoErrors();
 	}

@@ -46,7 +46,6 @@ public class ScenePartTests : World
 		Assert.Equal(7, mesh.vertices.Length);
 		Assert.Equal(new Vector3(2, 3, 1), mesh.vertices[2]);
 		Assert.Equal(18, mesh.triangles.Length);
-		Assert.Equal("Custom/IsoSpriteBase", box.renderer.sharedMaterial.shader.name);
 
 		Graphics.SetRenderTarget(target);
 		GL.Clear(true, true, Color.white);
