@@ -9,7 +9,7 @@ public static partial class Scenes
 	public const int MapWidth = 16, MapHeight = 12;
 	public static readonly Vector3 PlayerStart = new Vector3(4.5f, 0, 1.5f);
 	public static readonly Vector3[] Objectives = { new Vector3(6.5f, 0, 7.5f), new Vector3(1.5f, 0, 7.5f), new Vector3(14.5f, 0, 2.5f) };
-	public static readonly Vector3[] CogSpots = { new Vector3(1.5f, 0, 2.5f), new Vector3(10.5f, 0, 7.5f), new Vector3(14.5f, 0, 6.5f) };
+	public static readonly Vector3[] CogSpots = { new Vector3(1.5f, 0, 2.5f), new Vector3(10.5f, 0, 7.5f), new Vector3(11.5f, 0, 1.5f) };
 	public const float CrosswalkX = 3.5f, LightCrossingX = 9.5f;
 
 	public static IsoMap.Tile MapTile(int x, int z)
@@ -61,23 +61,25 @@ public static partial class Scenes
 		return car;
 	}
 
+	// Its trigger spans the road and half of each kerb tile; Klang crosses between points half a tile
+	// beyond it, so that he steps off it on the far pavement.
 	static void LightCrossing(Transform parent, float x, float z, bool lights)
 	{
 		GameObject go = Make(lights ? "TrafficLightCrossing" : "CrossWalk", parent, new Vector3(x, 0, z));
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.isTrigger = true;
-		box.size = new Vector3(1, 1, 4);
+		box.size = new Vector3(1, 1, 3);
 		if (!lights)
 		{
 			CrossWalk walk = go.AddComponent<CrossWalk>();
 			walk.size = box.size;
-			walk.from = new Vector3(0, 0, -1.7f);
-			walk.to = new Vector3(0, 0, 1.7f);
+			walk.from = new Vector3(0, 0, -2);
+			walk.to = new Vector3(0, 0, 2);
 			return;
 		}
 		TrafficLightCrossing crossing = go.AddComponent<TrafficLightCrossing>();
-		crossing.from = new Vector3(0, 0, -1.7f);
-		crossing.to = new Vector3(0, 0, 1.7f);
+		crossing.from = new Vector3(0, 0, -2);
+		crossing.to = new Vector3(0, 0, 2);
 		crossing.trafficLights = new TrafficLight[2];
 		for (int i = 0; i < 2; i++)
 		{
@@ -103,8 +105,9 @@ public static partial class Scenes
 			for (int x = 0; x < MapWidth; x++)
 				mapTiles[x + z * MapWidth] = MapTile(x, z);
 		Set(map, "tiles", mapTiles);
-		// The road's centre line, west and east ends open, a side road north from the junction.
-		map.traffic = new TrafficPath { waypoints = new List<TrafficPath.Waypoint> { Waypoint(0, 5, 1), Waypoint(13, 5, 2, 3), Waypoint(16, 5), Waypoint(13, 12) } };
+		// The road's centre line, a side road north from the junction; the three open ends lie three
+		// past the map's edges, so that lanes, drawn two short of their ends, end off the map.
+		map.traffic = new TrafficPath { waypoints = new List<TrafficPath.Waypoint> { Waypoint(-3, 5, 1), Waypoint(13, 5, 2, 3), Waypoint(MapWidth + 3, 5), Waypoint(13, MapHeight + 3) } };
 		SpawnCars spawn = mapObject.AddComponent<SpawnCars>();
 		spawn.car = CarPrefab();
 		spawn.initial = 2 + zone;

@@ -162,6 +162,8 @@ public class ExploreTests : World
 		Assert.Equal(4, GUI.Drawn.Count(r => r.style == "Tick"));
 		Wait(6);
 		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
+		Wait(6);
+		Assert.False(Showing("STOP"));
 		Assert.False(Showing("HOLD ON!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
@@ -174,17 +176,25 @@ public class ExploreTests : World
 	// A new car from the path's west end, by default with the road otherwise cleared.
 	static Car CarFromTheWest(bool alone = true)
 	{
+		return CarStartingAt(p => p.x < 0, alone);
+	}
+
+	// A new car whose lane starts where start says; the spawner makes no more.
+	static Car CarStartingAt(System.Func<Vector3, bool> start, bool alone = true)
+	{
 		SpawnCars spawn = Find<SpawnCars>();
 		spawn.initial = 0;
 		foreach (Car other in Object.FindObjectsOfType<Car>())
 			if (alone)
 				Object.Destroy(other.gameObject);
+		// Gone before the new car's first look: a car drops another only when it leaves its view.
+		Engine.Frame(Program.Step);
 		while (true)
 		{
 			Car car = (Car)Object.Instantiate(spawn.car);
 			car.map = Find<IsoMap>();
 			car.InitLocation(false);
-			if (car.transform.position.x < 0)
+			if (start(car.transform.position))
 				return car;
 			Object.Destroy(car.gameObject);
 		}
@@ -198,22 +208,33 @@ public class ExploreTests : World
 		Wait(6);
 		Assert.Equal(new[] { "LightRed" }, LightSprites());
 		Assert.Contains(GUI.Drawn, r => r.style == "TrafficLightWait");
-		TapOn("TrafficLightWait");
 		Car car = CarFromTheWest();
+		Wait(2);
+		TapOn("TrafficLightWait");
 		Wait(1.2f);
 		Assert.Equal(new[] { "LightAmber" }, LightSprites());
-		Assert.Contains(GUI.Drawn, r => r.style == "TrafficLightWait1");
+		Assert.True(Klang.transform.localPosition.z < 3.5f, "not back from the kerb: " + Klang.transform.localPosition);
 		Wait(2);
 		Assert.Equal(new[] { "LightGreen" }, LightSprites());
 		Assert.True(Find<TrafficLightCrossing>().Safe);
-		Wait(5);
+		// The car comes up to the light as Klang crosses and slows to wait short of it while he is on the road.
+		float slowest = float.MaxValue;
+		for (int i = 0; i < 50; i++)
+		{
+			Wait(0.1f);
+			float z = Klang.transform.localPosition.z, x = car.transform.position.x;
+			if (z > 4 && z < 6 && x > 5)
+				slowest = Mathf.Min(slowest, car.Velocity);
+			Assert.False(z > 4 && z < 6 && x > 8.5f, "car at " + car.transform.position + " as Klang crosses");
+		}
+		Assert.True(slowest < 1, "car not waiting at the light: " + slowest);
 		Assert.Equal(new[] { "LightAmber" }, LightSprites());
-		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
-		Assert.True(car.transform.position.x < 9 && car.Velocity < 0.1f, "car at " + car.transform.position + " going " + car.Velocity);
+		Assert.True(Klang.transform.localPosition.z > 6.5f && Klang.crossing == null, "not across: " + Klang.transform.localPosition);
 		Wait(1);
 		Assert.Equal(new[] { "LightRed" }, LightSprites());
 		Wait(3);
 		Assert.True(car.transform.position.x > 10, "car still at " + car.transform.position);
+		Assert.DoesNotContain(GUI.Drawn, r => r.style != null && r.style.StartsWith("TrafficLight"));
 		Assert.False(Showing("CAREFUL!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
@@ -248,6 +269,29 @@ public class ExploreTests : World
 		Assert.True(turned, "no car took the side road");
 		Assert.True(gone.Count >= 3 && gone.All(p => p.x < 0 || p.x > 15 || p.z > 11), string.Join(" ", gone));
 		Assert.Equal(2, Object.FindObjectsOfType<Car>().Length);
+		NoErrors();
+	}
+
+	[Fact]
+	public void CarsFromTheSideRoadTurnEitherWayAndEndOffTheMap()
+	{
+		Start(12);
+		Wait(0.1f);
+		HashSet<bool> east = new HashSet<bool>();
+		for (int i = 0; i < 8 && east.Count < 2; i++)
+		{
+			Car car = CarStartingAt(p => p.z > Scenes.MapHeight);
+			Vector3 last = car.transform.position;
+			while (car)
+			{
+				last = car.transform.position;
+				Assert.True(last.x < 0 || last.x >= Scenes.MapWidth || last.z >= Scenes.MapHeight || !Scenes.MapTile((int)last.x, (int)last.z).safe, "off the road at " + last);
+				Wait(0.1f);
+			}
+			Assert.True(last.x < 0 || last.x >= Scenes.MapWidth, "ended at " + last);
+			east.Add(last.x > 0);
+		}
+		Assert.Equal(2, east.Count);
 		NoErrors();
 	}
 
