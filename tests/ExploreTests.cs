@@ -174,6 +174,12 @@ public class ExploreTests : World
 	}
 
 	// A new car from the path's west end, by default with the road otherwise cleared.
+	// A car is on the road or off the map, never on a safe tile.
+	static bool OnTheRoad(Vector3 p)
+	{
+		return p.x < 0 || p.x >= Scenes.MapWidth || p.z >= Scenes.MapHeight || !Scenes.MapTile((int)p.x, (int)p.z).safe;
+	}
+
 	static Car CarFromTheWest(bool alone = true)
 	{
 		return CarStartingAt(p => p.x < 0, alone);
@@ -261,7 +267,7 @@ public class ExploreTests : World
 			foreach (Car car in cars)
 			{
 				Vector3 p = car.transform.position;
-				Assert.True(p.x < 0 || p.x >= Scenes.MapWidth || p.z >= Scenes.MapHeight || !Scenes.MapTile((int)p.x, (int)p.z).safe, "off the road at " + p);
+				Assert.True(OnTheRoad(p), "off the road at " + p);
 				turned |= p.z > 7 && car.transform.forward.z > 0.9f;
 				last[car] = p;
 			}
@@ -285,7 +291,7 @@ public class ExploreTests : World
 			while (car)
 			{
 				last = car.transform.position;
-				Assert.True(last.x < 0 || last.x >= Scenes.MapWidth || last.z >= Scenes.MapHeight || !Scenes.MapTile((int)last.x, (int)last.z).safe, "off the road at " + last);
+				Assert.True(OnTheRoad(last), "off the road at " + last);
 				Wait(0.1f);
 			}
 			Assert.True(last.x < 0 || last.x >= Scenes.MapWidth, "ended at " + last);
