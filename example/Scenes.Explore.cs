@@ -61,25 +61,23 @@ public static partial class Scenes
 		return car;
 	}
 
-	// Its trigger spans the road and half of each kerb tile; Klang crosses between points half a tile
-	// beyond it, so that he steps off it on the far pavement.
 	static void LightCrossing(Transform parent, float x, float z, bool lights)
 	{
 		GameObject go = Make(lights ? "TrafficLightCrossing" : "CrossWalk", parent, new Vector3(x, 0, z));
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.isTrigger = true;
-		box.size = new Vector3(1, 1, 3);
+		box.size = new Vector3(1, 1, 4);
 		if (!lights)
 		{
 			CrossWalk walk = go.AddComponent<CrossWalk>();
 			walk.size = box.size;
-			walk.from = new Vector3(0, 0, -2);
-			walk.to = new Vector3(0, 0, 2);
+			walk.from = new Vector3(0, 0, -1.7f);
+			walk.to = new Vector3(0, 0, 1.7f);
 			return;
 		}
 		TrafficLightCrossing crossing = go.AddComponent<TrafficLightCrossing>();
-		crossing.from = new Vector3(0, 0, -2);
-		crossing.to = new Vector3(0, 0, 2);
+		crossing.from = new Vector3(0, 0, -1.7f);
+		crossing.to = new Vector3(0, 0, 1.7f);
 		crossing.trafficLights = new TrafficLight[2];
 		for (int i = 0; i < 2; i++)
 		{

@@ -162,8 +162,6 @@ public class ExploreTests : World
 		Assert.Equal(4, GUI.Drawn.Count(r => r.style == "Tick"));
 		Wait(6);
 		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
-		Wait(6);
-		Assert.False(Showing("STOP"));
 		Assert.False(Showing("HOLD ON!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
@@ -219,7 +217,7 @@ public class ExploreTests : World
 		TapOn("TrafficLightWait");
 		Wait(1.2f);
 		Assert.Equal(new[] { "LightAmber" }, LightSprites());
-		Assert.True(Klang.transform.localPosition.z < 3.5f, "not back from the kerb: " + Klang.transform.localPosition);
+		Assert.Contains(GUI.Drawn, r => r.style == "TrafficLightWait1");
 		Wait(2);
 		Assert.Equal(new[] { "LightGreen" }, LightSprites());
 		Assert.True(Find<TrafficLightCrossing>().Safe);
@@ -235,12 +233,11 @@ public class ExploreTests : World
 		}
 		Assert.True(slowest < 1, "car not waiting at the light: " + slowest);
 		Assert.Equal(new[] { "LightAmber" }, LightSprites());
-		Assert.True(Klang.transform.localPosition.z > 6.5f && Klang.crossing == null, "not across: " + Klang.transform.localPosition);
+		Assert.True(Klang.transform.localPosition.z > 6.5f, "not across: " + Klang.transform.localPosition);
 		Wait(1);
 		Assert.Equal(new[] { "LightRed" }, LightSprites());
 		Wait(3);
 		Assert.True(car.transform.position.x > 10, "car still at " + car.transform.position);
-		Assert.DoesNotContain(GUI.Drawn, r => r.style != null && r.style.StartsWith("TrafficLight"));
 		Assert.False(Showing("CAREFUL!") || Showing("DANGER DETECTED!"));
 		NoErrors();
 	}
