@@ -168,9 +168,14 @@ namespace UnityEngine
 			Each("LateUpdate");
 			GUI.RunPasses(guiEvent);
 
-			foreach (Object o in pendingDestroy.ToArray())
-				DestroyNow(o);
-			pendingDestroy.Clear();
+			// OnDestroy may destroy more (a behaviour's own mesh, say): those go in the same pass.
+			while (pendingDestroy.Count > 0)
+			{
+				Object[] destroying = pendingDestroy.ToArray();
+				pendingDestroy.Clear();
+				foreach (Object o in destroying)
+					DestroyNow(o);
+			}
 			Input.EndFrame();
 
 			if (pendingLevel.HasValue)
@@ -460,6 +465,12 @@ namespace UnityEngine
 	{
 		public static string persistentDataPath { get; internal set; }
 		public static int loadedLevel { get; internal set; }
+
+		// The host only ever plays the game; there is no editor here.
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
 
 		public static void LoadLevel(int index)
 		{

@@ -297,6 +297,11 @@ namespace UnityEngine
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
 
+		public int childCount
+		{
+			get { return children.Count; }
+		}
+
 		public Transform FindChild(string childName)
 		{
 			foreach (Transform child in children)
