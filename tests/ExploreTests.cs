@@ -191,7 +191,7 @@ public class ExploreTests : World
 		foreach (Car other in Object.FindObjectsOfType<Car>())
 			if (alone)
 				Object.Destroy(other.gameObject);
-		// Gone before the new car's first look: a car drops another only when it leaves its view.
+		// Gone before the new car's first look.
 		Engine.Frame(Program.Step);
 		while (true)
 		{
@@ -317,6 +317,24 @@ public class ExploreTests : World
 		NoErrors();
 	}
 
+	[Fact]
+	public void ACarGivingWayToTheCarAheadGoesOnOnceThatCarIsGone()
+	{
+		Start(10);
+		Wait(0.1f);
+		Car first = CarFromTheWest();
+		Wait(0.5f);
+		Car second = CarFromTheWest(false);
+		Wait(0.5f);
+		Assert.True(second.Velocity < 0.1f, "not giving way: " + second.Velocity);
+		Vector3 held = second.transform.position;
+		// As at the end of its path: destroyed, with no trigger exit.
+		Object.Destroy(first.gameObject);
+		Wait(3);
+		Assert.True(second.transform.position.x > held.x + 1, "second car still at " + second.transform.position);
+		NoErrors();
+	}
+
 	// Sends Klang to a point (as the crossings do, danger ignored) and waits for the level it loads.
 	static void WalkToAndAwaitLevel(Vector3 point, int level)
 	{
@@ -372,6 +390,8 @@ public class ExploreTests : World
 		Assert.Equal(new Vector2(0.25f + 2f / 512, 1 - 2f / 512), mesh.uv[crossing]);
 		Assert.Equal(new Vector2(0.375f - 2f / 512, 0.875f + 2f / 512), mesh.uv[crossing + 2]);
 		Assert.Equal(new Vector3(Scenes.MapWidth, 0, Scenes.MapHeight), map.GetComponent<MeshCollider>().sharedMesh.bounds.size);
+		// A pavement tile by the buildings slopes from 0.25 at its back edge to 0 at its front.
+		Assert.Equal(0.125f, map.GetHeightAt(2.5f, 1.5f), 4);
 		IsoSpriteNew bin = Find<IsoSpriteNew>();
 		Assert.Equal(new Vector3(-1, 1, -1), bin.GetComponent<MeshFilter>().sharedMesh.vertices[5]);
 		Material binMaterial = bin.renderer.sharedMaterial;

@@ -122,6 +122,7 @@ public class Car : MonoBehaviour
 					var dist = Vector3.Distance(transform.position, toPosition);
 					var angle = Quaternion.Angle(transform.rotation, target);
 					var givingWay = false;
+					colliders.RemoveAll((Car car) => car == null);
 					colliders.ForEach((Car car) => {						
 							var pos1 = transform.position;
 							var vel1 = velocity * transform.forward;
