@@ -102,8 +102,8 @@ public class MenuTests : World
 		GUIRecord ticked = GUI.Drawn.Single(r => r.style == "CheckboxTicked");
 		Assert.Equal(Shown("WOBBLECOIL").screen.y, ticked.screen.y - 90, 1);
 		float before = Shown("SPINKLEGROTS").screen.y;
-		Drag(new Vector2(500, 700), new Vector2(500, 900));
-		Assert.NotEqual(before, Shown("SPINKLEGROTS")?.screen.y ?? -1f);
+		Drag(new Vector2(500, 900), new Vector2(500, 700));
+		Assert.Equal(before - 200, Shown("SPINKLEGROTS")?.screen.y ?? -1f, 1);
 		NoErrors();
 	}
 
@@ -170,8 +170,8 @@ public class MenuTests : World
 		TapOn("HOW TO PLAY");
 		Wait(0.2f);
 		float before = GUI.Drawn.First(r => r.style == "HTP").screen.y;
-		Drag(new Vector2(1100, 700), new Vector2(1100, 900));
-		Assert.NotEqual(before, GUI.Drawn.First(r => r.style == "HTP").screen.y);
+		Drag(new Vector2(1100, 900), new Vector2(1100, 700));
+		Assert.Equal(before - 200, GUI.Drawn.First(r => r.style == "HTP").screen.y, 1);
 		TapOn("BackButton");
 		Wait(0.2f);
 		Assert.True(Showing("SETTINGS") && Showing("FEEDBACK"));
@@ -244,6 +244,17 @@ public class MenuTests : World
 		Assert.True(Showing("WELL DONE! A NEW ZONE IS OPEN."));
 		Assert.True(Showing("FIZZLEPIPE") && !Showing("SPINKLEGROTS"));
 		Assert.False(Showing("ANOTHER ZONE IS OPEN! IT IS NIGHT HERE."));
+
+		// Opened at home, the screen stays there, the tutorial over it; then PLAY leads to the new zone.
+		Returning(s => { s.parts[0] = s.parts[1] = s.parts[2] = true; });
+		for (int i = 0; i < 3 && Showing("TAP TO CONTINUE..."); i++)
+		{
+			Tap(1000, 700);
+			Wait(1.5f);
+		}
+		Assert.Equal(-1, Camera.main.transform.position.x, 2);
+		Play();
+		Assert.True(Showing("FIZZLEPIPE") && !Showing("SPINKLEGROTS"));
 		NoErrors();
 	}
 }

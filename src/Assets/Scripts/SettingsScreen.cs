@@ -180,7 +180,7 @@ public class SettingsScreen : MonoBehaviour {
 			case EventType.mouseDrag:
 				if(dragging)
 				{
-					guiOffset += Event.current.delta;
+					guiOffset -= Event.current.delta;
 				}
 				break;
 			case EventType.mouseUp:

@@ -152,8 +152,11 @@ public class LevelSelectGUI : MonoBehaviour
 	IEnumerator AdvancePage()
 	{
 		yield return new WaitForSeconds( 1.0f );
-		page = page + 1;
-		target = page;
+		page = GameState.zone + 1;
+		if( state == GUIState.LevelSelect )
+		{
+			target = page;
+		}
 	}
 	
 	void Update()
@@ -610,7 +613,7 @@ public class LevelSelectGUI : MonoBehaviour
 		case EventType.MouseDrag:
 			if( dragging )
 			{
-				guiOffset += Event.current.delta;
+				guiOffset -= Event.current.delta;
 			}
 			break;
 		case EventType.MouseUp:
