@@ -28,6 +28,7 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 	protected Tile[] tiles;
 	bool valid = false;
 	bool refreshTriangles = false;
+	bool rebuild = false;
 	
 	public GameObject sprites;
 	public TrafficPath traffic;
@@ -81,6 +82,11 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 	{
 		if (!valid && !final)
 		{
+			if (rebuild)
+			{
+				rebuild = false;
+				generateMesh();
+			}
 			if (refreshTriangles)
 			{
 				mesh.Clear();
@@ -102,6 +108,7 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 			if (updateCollider)
 			{
 				updateColliderMesh();
+				updateCollider = false;
 			}
 			valid = true;
 		}
@@ -245,7 +252,7 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 				(0.5f)*corners[2] +
 				(0.5f)*(x*(corners[3]-corners[0]) +
 						(1-x)*(corners[1]-corners[2]) +
-						(0.5f)*y*(corners[1]-corners[0]) +
+						y*(corners[1]-corners[0]) +
 						(1-y)*(corners[3]-corners[2]));
 	}
 	
@@ -277,7 +284,9 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 		}
 		if (started && !final)
 		{
-			generateMesh();
+			// The engine allows no component or material calls here: Update rebuilds the mesh.
+			valid = false;
+			rebuild = true;
 		}
 	}
 	
@@ -410,7 +419,7 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 			});
 			
 			int tileX = tile[0]%map.tileMapWidth;
-			int tileY = map.tileMapHeight - (tile[0]-tileX)/map.tileMapHeight - 1;
+			int tileY = map.tileMapHeight - (tile[0]-tileX)/map.tileMapWidth - 1;
 			float u = (float)tileX/(float)map.tileMapWidth;
 			float v2 = (float)tileY/(float)map.tileMapHeight;
 			
