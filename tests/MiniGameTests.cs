@@ -307,7 +307,11 @@ public class MiniGameTests : MiniGameWorld
 		Vector3 at = gust.transform.position;
 		Wait(0.5f);
 		Assert.NotEqual(at, gust.transform.position);
-		Assert.NotEmpty(gust.GetComponent<MeshFilter>().sharedMesh.vertices);
+		Mesh trail = gust.GetComponent<MeshFilter>().sharedMesh;
+		Assert.NotEmpty(trail.vertices);
+		Wait(4);
+		Assert.False(gust);
+		Assert.False(trail);
 
 		Play(3);
 		Quaternion stars = Find<Rotate>().transform.rotation;

@@ -40,6 +40,10 @@ public class ScenePartTests : World
 
 		Assert.Equal(100, grid.transform.Cast<Transform>().Count());
 		Assert.Contains(grid.transform.Cast<Transform>(), t => Vector3.Distance(t.position, new Vector3(9, 0, 4)) < 0.001f);
+		// A copy that holds its grid, as a scene saved with it does, lays no second one.
+		GameObject copy = (GameObject)Object.Instantiate(grid);
+		Wait(0.1f);
+		Assert.Equal(100, copy.transform.Cast<Transform>().Count());
 
 		box.GetComponent<IsoSpriteBase>().SetDimension(2, 3, 1);
 		Mesh mesh = box.GetComponent<MeshFilter>().sharedMesh;

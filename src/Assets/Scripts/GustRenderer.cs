@@ -35,6 +35,10 @@ public class GustRenderer : MonoBehaviour {
 		ages = new List<float>();
 	}
 	
+	void OnDestroy() {
+		Destroy(mesh);
+	}
+	
 	void Start() {
 		points.Add(transform.position);
 		ages.Add(0);
