@@ -65,13 +65,17 @@ public class StartTests : World
 		NoErrors();
 	}
 
+	// Unrefused, the list would fail the cast to the state; refused, the game starts afresh.
 	[Fact]
-	public void SaveDataOfAnotherTypeIsRefused()
+	public void SaveDataOfAnotherTypeIsRefusedAndTheGameStartsAfresh()
 	{
 		using (FileStream file = File.Create(Path.Combine(SaveFolder, "gamestate.dat")))
 			new BinaryFormatter().Serialize(file, new System.Collections.Generic.List<string> { "cogs" });
 		Start(0);
-		Assert.Contains(Engine.Errors, e => e.Contains("SerializationException: Unexpected type in save data: System.Collections.Generic.List"));
+		Wait(2);
+		Assert.Equal(new[] { "Intro.mp4" }, Handheld.Movies);
+		Assert.True(Showing("0 of 9") && Showing("x0"));
+		NoErrors();
 	}
 
 	[Fact]

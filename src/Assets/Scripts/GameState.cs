@@ -165,18 +165,22 @@ public class GameState : MonoBehaviour {
 	
 	public void Save() {
 		BinaryFormatter bf = new BinaryFormatter();
-    		FileStream file = File.Create (Application.persistentDataPath + "/gamestate.dat"); 
-    		bf.Serialize(file, state);
-    		file.Close();	
+    		using(FileStream file = File.Create (Application.persistentDataPath + "/gamestate.dat")) {
+    			bf.Serialize(file, state);
+    		}
 	}
 	
 	public void Load () {
 		if (File.Exists(Application.persistentDataPath + "/gamestate.dat")) {
 			BinaryFormatter bf = new BinaryFormatter();
 			bf.Binder = new StateBinder();
-		        FileStream file = File.Open(Application.persistentDataPath + "/gamestate.dat", FileMode.Open);
-		        state = (StateData)bf.Deserialize(file);
-		        file.Close();	
+		        using(FileStream file = File.Open(Application.persistentDataPath + "/gamestate.dat", FileMode.Open)) {
+		        	try {
+		        		state = (StateData)bf.Deserialize(file);
+		        	} catch(SerializationException) {
+		        		state = new StateData();
+		        	}
+		        }
 		} else {
 			state = new StateData();
 		}
