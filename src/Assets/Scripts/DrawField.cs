@@ -58,6 +58,7 @@ public class DrawField : MonoBehaviour
 			{
 				count += pixels[i].r;
 			}
+			Destroy(region);
 			
 			this.progress = count / len;
 			

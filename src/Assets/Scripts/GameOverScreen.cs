@@ -61,8 +61,8 @@ public class GameOverScreen : MonoBehaviour {
 	}
 	
 	public void Show(bool succeeded, float delay, float inputDelay = 1f) {
-		didSucceed = succeeded;
 		if(!showing) {
+			didSucceed = succeeded;
 			showing = true;
 			if(succeeded) {
 				partEarned = GameState.instance.CollectPart(partIndex);
@@ -172,7 +172,7 @@ public class GameOverScreen : MonoBehaviour {
 						audio.PlayOneShot(buttonSound);
 						GameState.home = false;
 						GameState.customise = true;
-						StartLoading(levelSelect);		
+						StartLoading(levelShip);		
 					}
 					if(GUI.Button(new Rect(1035,688,293,151),"REPLAY",GUI.skin.GetStyle("ButtonTealMedium")) && inputEnabled)  {
 						audio.PlayOneShot(buttonSound);

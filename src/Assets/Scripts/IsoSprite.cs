@@ -38,7 +38,8 @@ public class IsoSprite : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		renderer.material.color = new Color(1, 1, 1, alpha);
+		if (Application.isPlaying)
+			renderer.material.color = new Color(1, 1, 1, alpha);
 		transform.position = new Vector3(transform.position.x, hover, transform.position.z);
 	}
 }

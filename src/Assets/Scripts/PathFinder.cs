@@ -194,7 +194,7 @@ public class PathFinder : MonoBehaviour {
 		waypoints.Add(from);
 		for(int i = 0; i < indexPath.Count; ++i)
 		{
-			if(i != 0 && i != indexPath.Count - 1)
+			if(i != 0 && (i != indexPath.Count - 1 || !walkable))
 			{
 				waypoints.Add(new Vector3(indexPath[i].x + 0.5f, map.GetHeightAt(indexPath[i].x + 0.5f, indexPath[i].y + 0.5f), indexPath[i].y + 0.5f));
 			}

@@ -267,7 +267,7 @@ public class Player : Pausable {
 		Vector3 velocity = Vector3.zero;
 		IsoMap.Tile tile = map.GetTile((int)transform.localPosition.x,(int)transform.localPosition.z);
 		IsoMap.Tile returnTile = null;
-		if(tile.safe && tile.walkable)
+		if(tile.walkable)
 		{
 			returnTile = tile;
 		}
@@ -303,7 +303,7 @@ public class Player : Pausable {
 			}
 			if(dot > 0.95f)
 			{
-				lookingDirection = Quaternion.RotateTowards(lookingDirection, Quaternion.LookRotation(target - transform.position, Vector3.up), 0.1f * Time.deltaTime * Mathf.Rad2Deg);
+				lookingDirection = Quaternion.RotateTowards(lookingDirection, Quaternion.LookRotation(target - transform.localPosition, Vector3.up), 0.1f * Time.deltaTime * Mathf.Rad2Deg);
 			}
 			if(path.Count == 0 && speed > distance)
 			{

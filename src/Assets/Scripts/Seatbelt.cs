@@ -117,6 +117,10 @@ public class Seatbelt : Pausable {
 
 		if(!Input.GetMouseButton(0)) // If mouseUp
 		{
+			if(dragging)
+			{
+				audio.Stop();
+			}
 			dragging = false;
 			belt.enabled = false;
 			return;
@@ -128,7 +132,7 @@ public class Seatbelt : Pausable {
 
 		if(Input.GetMouseButtonDown(0))
 		{
-			if(Vector3.Distance(start, position) < 0.08f)
+			if(!hidden && Vector3.Distance(start, position) < 0.08f)
 			{
 				if(!dragging)
 				{

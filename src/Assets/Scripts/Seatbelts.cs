@@ -67,6 +67,7 @@ public class Seatbelts : Pausable {
 	void Update()
 	{
 		bool mute =  !Sound.instance.SoundEnabled;
+		rocket.mute = mute;
 		ambient.mute = mute;
 		countdownClip.mute = mute;
 		audio.mute = mute;
