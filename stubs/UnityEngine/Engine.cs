@@ -168,14 +168,7 @@ namespace UnityEngine
 			Each("LateUpdate");
 			GUI.RunPasses(guiEvent);
 
-			// OnDestroy may destroy more (a behaviour's own mesh, say): those go in the same pass.
-			while (pendingDestroy.Count > 0)
-			{
-				Object[] destroying = pendingDestroy.ToArray();
-				pendingDestroy.Clear();
-				foreach (Object o in destroying)
-					DestroyNow(o);
-			}
+			DestroyPending();
 			Input.EndFrame();
 
 			if (pendingLevel.HasValue)
@@ -229,7 +222,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray())
 				if (!go.destroyed && go.transform.parent == null && !go.keep)
 					DestroyNow(go);
-			pendingDestroy.Clear();
+			DestroyPending();
 			Application.loadedLevel = index;
 			Build(levels[index]);
 			if (notify)
@@ -370,6 +363,18 @@ namespace UnityEngine
 				timedDestroy.Add(new KeyValuePair<double, Object>(clock + t, obj));
 			else
 				pendingDestroy.Add(obj);
+		}
+
+		// OnDestroy may destroy more (a behaviour's own mesh, say): those go in the same pass.
+		static void DestroyPending()
+		{
+			while (pendingDestroy.Count > 0)
+			{
+				Object[] destroying = pendingDestroy.ToArray();
+				pendingDestroy.Clear();
+				foreach (Object o in destroying)
+					DestroyNow(o);
+			}
 		}
 
 		static void DestroyNow(Object obj)
