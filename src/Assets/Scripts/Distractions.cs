@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using LegacySystem.IO;
+using System.IO;
 
 public class Distractions : Pausable
 {
