@@ -60,8 +60,8 @@ public class Car : MonoBehaviour
 		
 		public void SetRandom()
 		{
-				var map = 0.2f + Random.value * 0.3f;
-				transform.position = fromPosition + map * (toPosition - fromPosition);
+				var t = 0.2f + Random.value * 0.3f;
+				transform.position = fromPosition + t * (toPosition - fromPosition);
 		}
 		
 		private void Update()
@@ -89,17 +89,17 @@ public class Car : MonoBehaviour
 							}
 						}
 				} else {
-						var pelican = other.GetComponent<CrossWalk>();
-						if (pelican != null) {
-								if (Vector3.Distance(pelican.transform.position, transform.position) > 2.5f || velocity < 2.0f) {
-									blocked = pelican.Occupied;
+						var crossWalk = other.GetComponent<CrossWalk>();
+						if (crossWalk != null) {
+								if (Vector3.Distance(crossWalk.transform.position, transform.position) > 2.5f || velocity < 2.0f) {
+									blocked = crossWalk.Occupied;
 								} else {
 								}
 						}
-						var toaster = other.GetComponent<TrafficLightCrossing>();
-						if (toaster != null) {
-								if (Vector3.Distance(toaster.transform.position, transform.position) > 2.5f || velocity < 2.0f) {
-									blocked = toaster.On;
+						var crossing = other.GetComponent<TrafficLightCrossing>();
+						if (crossing != null) {
+								if (Vector3.Distance(crossing.transform.position, transform.position) > 2.5f || velocity < 2.0f) {
+									blocked = crossing.On;
 								}								
 						}
 				}
