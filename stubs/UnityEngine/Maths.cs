@@ -539,15 +539,6 @@ namespace UnityEngine
 			return a > b ? a : b;
 		}
 
-		// The largest of them; none gives 0.
-		public static float Max(params float[] values)
-		{
-			float largest = values.Length > 0 ? values[0] : 0;
-			foreach (float value in values)
-				largest = Max(largest, value);
-			return largest;
-		}
-
 		public static float Abs(float f)
 		{
 			return Math.Abs(f);

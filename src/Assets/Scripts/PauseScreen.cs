@@ -127,7 +127,7 @@ public class PauseScreen : MonoBehaviour
 		audio.mute = !Sound.instance.SoundEnabled;
 		if (paused)
 		{
-			blur.blurSpread = Mathf.Max(new float[]{ 0.6f * (this.opacity - 0.5f) });
+			blur.blurSpread = 0.6f * (this.opacity - 0.5f);
 		}
 	}
 
