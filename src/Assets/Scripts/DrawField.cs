@@ -111,7 +111,7 @@ public class DrawField : MonoBehaviour
 					rects = new Rect[numBrushes];
 					for (int i = 0; i < numBrushes; i++)
 					{
-						float t = (float)(i + 1) / (float)(numBrushes);
+						float t = (float)(i + 1) / numBrushes;
 						rects[i] = calculateRect(pos.x + (uv.x - pos.x) * t, pos.y + (uv.y - pos.y) * t, scale, drawing, brush);
 					}
 				}

@@ -79,7 +79,7 @@ public class GustRenderer : MonoBehaviour {
 			float t = ages[0]/duration;
 			
 			for (int i = 0; i < points.Count; i++) {
-				float t0 = (float)i/(float)points.Count;
+				float t0 = (float)i/points.Count;
 				float fat = 1-Mathf.Pow(t0-0.5f,2)*4;
 				
 				current = next;

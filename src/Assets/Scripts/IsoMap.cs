@@ -420,8 +420,8 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 			
 			int tileX = tile[0]%map.tileMapWidth;
 			int tileY = map.tileMapHeight - (tile[0]-tileX)/map.tileMapWidth - 1;
-			float u = (float)tileX/(float)map.tileMapWidth;
-			float v2 = (float)tileY/(float)map.tileMapHeight;
+			float u = (float)tileX/map.tileMapWidth;
+			float v2 = (float)tileY/map.tileMapHeight;
 			
 			float offsetX = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.width;
 			float offsetY = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.height;
@@ -435,8 +435,8 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 			
 			tileX = tile[1]%map.tileMapWidth;
 			tileY = map.tileMapHeight - (tile[1]-tileX)/map.tileMapHeight - 1;
-			u = (float)tileX/(float)map.tileMapWidth;
-			v2 = (float)tileY/(float)map.tileMapHeight;
+			u = (float)tileX/map.tileMapWidth;
+			v2 = (float)tileY/map.tileMapHeight;
 			
 			offsetX = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.width;
 			offsetY = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.height;
@@ -546,8 +546,8 @@ public class IsoMap : MonoBehaviour, ISerializationCallbackReceiver
 				this.tile[level] = tile;
 				int tileX = tile%map.tileMapWidth;
 				int tileY = map.tileMapHeight - (tile-tileX)/map.tileMapHeight - 1;
-				float u = (float)tileX/(float)map.tileMapWidth;
-				float v = (float)tileY/(float)map.tileMapHeight;
+				float u = (float)tileX/map.tileMapWidth;
+				float v = (float)tileY/map.tileMapHeight;
 				
 				float offsetX = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.width;
 				float offsetY = 2f/map.GetComponent<MeshRenderer>().sharedMaterial.mainTexture.height;

@@ -27,7 +27,7 @@ public class MainLight : MonoBehaviour, ISerializationCallbackReceiver {
 			light.color = new Color(0,0,0.5f);
 			light.intensity = 0.1f;
 			
-			foreach(StreetLight sl in FindObjectsOfType<StreetLight>()as StreetLight[])
+			foreach(StreetLight sl in FindObjectsOfType<StreetLight>())
 			{
 				sl.On = true;
 			}
@@ -37,7 +37,7 @@ public class MainLight : MonoBehaviour, ISerializationCallbackReceiver {
 			light.color = new Color(1,1,0.95f);
 			light.intensity = 0.5f;
 			
-			foreach(StreetLight sl in FindObjectsOfType<StreetLight>()as StreetLight[])
+			foreach(StreetLight sl in FindObjectsOfType<StreetLight>())
 			{
 				sl.On = false;
 			}

@@ -111,7 +111,7 @@ public class Seatbelts : Pausable {
 			for(int i = 0; i < shakes.Length; i++)
 			{
 				shakes[i].amplitudeX = 0.33f * (float)currentFailure / maxFailures * maxMagnitude;
-				shakes[i].amplitudeY = (float)currentFailure / (float)maxFailures * maxMagnitude;
+				shakes[i].amplitudeY = (float)currentFailure / maxFailures * maxMagnitude;
 			}
 
 			if(seatbelts[current].Snapped)

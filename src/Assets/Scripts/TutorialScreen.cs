@@ -58,7 +58,7 @@ public class TutorialScreen : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0) || autoPlay > 4)
         {
-            if (t >= (float)index && clickable)
+            if (t >= index && clickable)
             {
                 autoPlay = 0;
                 if (index < messages.Length - 1)
@@ -74,8 +74,8 @@ public class TutorialScreen : MonoBehaviour
             }
         }
 
-        if (t < (float)index)
-            t = Mathf.Min((float)index, t + Time.deltaTime);
+        if (t < index)
+            t = Mathf.Min(index, t + Time.deltaTime);
 
         autoPlay += Time.deltaTime;
     }

@@ -83,9 +83,9 @@ public class LevelSelectGUI : MonoBehaviour
 		}
 		
 		tutorials = GetComponents< TutorialScreen >();
-		( tutorials[ 1 ] as Behaviour ).enabled = GameState.instance.ZoneIsOpen( 1 );
-		( tutorials[ 2 ] as Behaviour ).enabled = GameState.instance.ZoneIsOpen( 2 );
-		( tutorials[ 3 ] as Behaviour ).enabled = GameState.instance.ObtainedParts == 9;
+		tutorials[ 1 ].enabled = GameState.instance.ZoneIsOpen( 1 );
+		tutorials[ 2 ].enabled = GameState.instance.ZoneIsOpen( 2 );
+		tutorials[ 3 ].enabled = GameState.instance.ObtainedParts == 9;
 	}
 	
 	void Start()
