@@ -138,7 +138,7 @@ public class GameState : MonoBehaviour {
 	}
 	
 	public bool Unlock() {
-		if(state.cogs >= 10000 && ObtainedParts == 9) {
+		if(state.cogs >= 10000 && ObtainedParts == TotalParts) {
 			state.cogs -= 10000;
 			state.unlocked = true;
 			GoogleUniversalAnalytics.Instance.sendEventHit("Seatbelts Game","Access",null,-1);

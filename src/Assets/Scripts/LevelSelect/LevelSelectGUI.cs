@@ -85,7 +85,7 @@ public class LevelSelectGUI : MonoBehaviour
 		tutorials = GetComponents< TutorialScreen >();
 		tutorials[ 1 ].enabled = GameState.instance.ZoneIsOpen( 1 );
 		tutorials[ 2 ].enabled = GameState.instance.ZoneIsOpen( 2 );
-		tutorials[ 3 ].enabled = GameState.instance.ObtainedParts == 9;
+		tutorials[ 3 ].enabled = GameState.instance.ObtainedParts == GameState.instance.TotalParts;
 	}
 	
 	void Start()
@@ -141,7 +141,7 @@ public class LevelSelectGUI : MonoBehaviour
 		(
 			( GameState.zone == 0 && GameState.instance.ZoneIsOpen( GameState.zone + 1 ) && GameState.instance.Tutorials[ tutorials[ 1 ].tutorialIndex ] == false )
 		||  ( GameState.zone == 1 && GameState.instance.ZoneIsOpen( GameState.zone + 1 ) && GameState.instance.Tutorials[ tutorials[ 2 ].tutorialIndex ] == false )
-		||  ( GameState.zone == 2 && GameState.instance.ObtainedParts == 9 && GameState.instance.Tutorials[ tutorials[ 3 ].tutorialIndex ] == false )
+		||  ( GameState.zone == 2 && GameState.instance.ObtainedParts == GameState.instance.TotalParts && GameState.instance.Tutorials[ tutorials[ 3 ].tutorialIndex ] == false )
 		)
 		{
             GoogleUniversalAnalytics.Instance.sendEventHit("Zone Progress", "Zone " + (1+GameState.zone), null, -1);
@@ -211,7 +211,7 @@ public class LevelSelectGUI : MonoBehaviour
 					}
 					else
 					{
-						if( page < 3 )
+						if( page < lastPage )
 						{
 							++page;
 							audio.PlayOneShot( zoneSwoosh );
@@ -230,7 +230,7 @@ public class LevelSelectGUI : MonoBehaviour
 					{
 						offset = 1.0f - ( 1.0f / ( offset + 1.0f ) );
 					}
-					else if( page == 3 && offset < 0.0f )
+					else if( page == lastPage && offset < 0.0f )
 					{
 						offset = -( 1.0f - ( 1.0f / ( - offset + 1.0f ) ) );
 					}
@@ -243,7 +243,7 @@ public class LevelSelectGUI : MonoBehaviour
 		if( state == GUIState.LevelSelect && Input.GetMouseButtonUp( 0 ) )
 		{
             swiping		= false;
-			target      = page = Mathf.Clamp( Mathf.RoundToInt( target ), 0, 3 );
+			target      = page = Mathf.Clamp( Mathf.RoundToInt( target ), 0, lastPage );
 		}
 	}
 	
@@ -302,7 +302,7 @@ public class LevelSelectGUI : MonoBehaviour
 			
 			if( !GameState.instance.Unlocked )
 			{
-				if( GameState.instance.ObtainedParts == 9  && GameState.instance.Cogs >= 10000)
+				if( GameState.instance.ObtainedParts == GameState.instance.TotalParts  && GameState.instance.Cogs >= 10000)
 				{
 					if( GUI.Button( new Rect( 0.0f, 213.0f, 562.0f, 166.0f ), string.Empty, GUI.skin.GetStyle( "LiftoffPurchase" ) ) )
 					{
@@ -334,7 +334,7 @@ public class LevelSelectGUI : MonoBehaviour
 			
 			GUI.matrix = GUIMetrics.Matrix;
 			
-			if( page < 3 && !GameState.instance.ZoneIsOpen( page ) )
+			if( page < lastPage && !GameState.instance.ZoneIsOpen( page ) )
 			{
 				GUI.Label( new Rect( 0.0f, GUIMetrics.Height - 200, GUIMetrics.Width, 200.0f ), "COMPLETE ALL THE LEVELS IN THE PREVIOUS ZONE TO PLAY", GUI.skin.GetStyle( "Closed" ) );
 			}
